@@ -1,0 +1,55 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Security.Cryptography;
+
+
+namespace BrivaTec
+{
+    /// <summary>
+    /// Logique d'interaction pour ChallengeBumper.xaml
+    /// </summary>
+    public partial class ChallengeBumper : Window
+    {
+        public ChallengeBumper()
+        {
+            InitializeComponent();
+
+			var M = Owner as MainWindow;
+        }
+
+        #region events
+        private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+        }
+        #endregion
+
+        #region Buttons action
+        private void Button_Click(object sender, RoutedEventArgs e)
+        {
+			var Owner = this.Owner as MainWindow;
+
+            var btn = (Button)sender;
+            switch (btn.Name)
+            {
+                case "btn_Aauto":
+                    Owner.FIGHT.ChallengeA = true;
+                    
+                    break;
+                case "btn_Bauto":
+                    Owner.FIGHT.ChallengeB = true;
+                    
+
+
+                    break;
+            }
+        }
+
+        private void btn_resetChallenge_Click(object sender, RoutedEventArgs e)
+        {
+			var Owner = this.Owner as MainWindow;
+
+			Owner.FIGHT.ChallengeRunning = false;
+        }
+        #endregion
+    }
+}

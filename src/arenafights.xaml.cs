@@ -1,0 +1,364 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Timers;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace BrivaTec
+{
+    /// <summary>
+    /// Interaction logic for ArenaFights.xaml
+    /// </summary>
+    public partial class ArenaFights : Window
+    {
+        Fight FightListArena = new Fight();
+        public ArenaFights()
+        {
+            InitializeComponent();
+            cbx_mat.Items.Add("A");
+            cbx_mat.Items.Add("B");
+            cbx_mat.Items.Add("C");
+            cbx_mat.Items.Add("D");
+            cbx_mat.Items.Add("Any");
+            // MatSetup is stored 1-based (1=A … 5=Any), so it is shifted to the 0-based combo
+            // index.
+            cbx_mat.SelectedIndex = Properties.Settings.Default.MatSetup -1;
+            dgMatches.Focus();
+        }
+
+        private void dgMatches_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            Fight f = dgMatches.SelectedItem as Fight;
+            if (f == null)
+                return;
+            // The picked bout and the whole loaded list are stored as JSON in user settings; that
+            // is how the choice reaches whoever opened this window after Close.
+            Properties.Settings.Default.Fight = JsonConvert.SerializeObject(f);
+            Properties.Settings.Default.Fights = JsonConvert.SerializeObject(FightListArena);
+            Properties.Settings.Default.Save();
+            Close();
+        }
+        /// <summary>
+        /// Loads events, then the open bouts of each matching mat, from the competition server. Any
+        /// failure is only logged, and the grid then shows whatever was collected before the error.
+        /// </summary>
+        private void RefreshFights()
+        {
+            try
+            {
+                // Starts from an empty container so a failed or partial load never mixes with the
+                // previous result.
+                FightListArena = new Fight();
+                WebRequest webRequest;
+
+                webRequest = WebRequest.Create(Setups.Instance.ArenaURL + "/api/json/scoreboard/sport-event");
+                ((HttpWebRequest)webRequest).ContentType = "application/json; charset=utf-8";
+                webRequest.Headers.Add("Authorization", "Bearer " + Setups.Instance.GetToken());
+                
+
+                var webResponse = (HttpWebResponse)webRequest.GetResponse();
+
+                var webStreamReader = new StreamReader(webResponse.GetResponseStream());
+                var webJsonResponse = JObject.Parse(webStreamReader.ReadToEnd());
+
+                int evento = 0;
+                for (evento = 0; evento < ((JToken)webJsonResponse).SelectToken("events").Count(); evento++)
+                {
+                    int matidx = 99;
+                    for (matidx = 0; matidx < ((JToken)webJsonResponse).SelectToken("events[" + evento + "].mats").Count(); matidx++)
+                    {
+                        string matIndex = null;
+                        int Imat = 0;
+                        // Selected index + 1 maps to 1=A … 4=D, 5=Any. For a single mat, matIndex
+                        // is set only when the mat name matches, so other mats are skipped.
+                        switch (cbx_mat.SelectedIndex+1)
+                        {
+                            //1=A;2=B;3=C;4=D;5=Any
+                            case 1:
+                                if ((string)webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].name") == "A") 
+                                    matIndex = (string)webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].id");
+                                System.Diagnostics.Debug.WriteLine("Mat Ident -> A");
+                                Imat = 1;
+                                break;
+                            case 2:
+                                if ((string)webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].name") == "B")
+                                    matIndex = (string)webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].id");
+                                System.Diagnostics.Debug.WriteLine("Mat Ident -> B");
+                                Imat = 2;
+                                break;
+                            case 3:
+                                if ((string)webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].name") == "C")
+                                    matIndex = (string)webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].id");
+                                System.Diagnostics.Debug.WriteLine("Mat Ident -> C");
+                                Imat = 3;
+                                break;
+                            case 4:
+                                if ((string)webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].name") == "D")
+                                    matIndex = (string)webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].id");
+                                System.Diagnostics.Debug.WriteLine("Mat Ident -> D");
+                                Imat = 4;
+                                break;
+                            default:
+                                matIndex = (string)webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].id");
+                                Imat = 5;
+                                break;
+                        }
+                        // "Any" is the last item. Every mat is taken, and Imat is derived from the
+                        // name; 99 marks a mat outside A–D.
+                        if (cbx_mat.SelectedIndex == cbx_mat.Items.Count-1)
+                        {
+                            matIndex = (string)webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].id");
+                            switch((string) webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].name") )
+                            {
+                                case "A":
+                                    Imat = 1;
+                                    break;
+                                case "B":
+                                    Imat = 2;
+                                    break;
+                                case "C":
+                                    Imat = 3;
+                                    break;
+                                case "D":
+                                    Imat = 4;
+                                    break;
+                                default:
+                                    Imat = 99;
+                                    break;
+                            }
+                        }
+
+                        // Null means this mat does not match the filter, so no request for its
+                        // bouts is sent.
+                        if (matIndex != null)
+                        {
+                            WebRequest webRequestFights;
+
+                            webRequestFights = WebRequest.Create(Setups.Instance.ArenaURL+"/api/json/scoreboard/fight/open/" + matIndex);
+                            ((HttpWebRequest)webRequestFights).ContentType = "application/json; charset=utf-8";
+                            webRequestFights.Headers.Add("Authorization", "Bearer " + Setups.Instance.GetToken());
+                            
+
+                            var webResponseFights = (HttpWebResponse)webRequestFights.GetResponse();
+
+                            var webStreamReaderFights = new StreamReader(webResponseFights.GetResponseStream());
+                            var webJsonResponseFights = JObject.Parse(webStreamReaderFights.ReadToEnd());
+                            int fight = 99;
+
+                            for (fight = 0; fight < ((JToken)webJsonResponseFights).SelectToken("fights").Count(); fight++)
+                            {
+
+                                Fight f = new Fight();
+                                // Exactly two fighters, 1 and 2, matching the server's
+                                // fighter1/fighter2 and team1/team2 fields. Colours come from the
+                                // event, not the bout.
+                                for (int f1 = 1; f1 < 3; f1++)
+                                {
+
+                                    Fighters fg = new Fighters();
+                                    fg.ID = f1;
+                                    fg.IDDB = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].fighter" + f1 + "Id");
+                                    fg.DisplayName = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].fighter" + f1 + "DisplayName");
+                                    fg.TeamAlternateName = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].team" + f1 + "AlternateName");
+                                    fg.TeamUrl = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].team" + f1 + "CountryFlag");
+                                    fg.Color = (string)webJsonResponse.SelectToken("events[" + evento + "].athlete" + f1 + "Color");
+                                    fg.TextColor = (string)webJsonResponse.SelectToken("events[" + evento + "].athlete" + f1 + "TextColor");
+                                    f.AddFighters(fg);
+
+                                }
+
+                                // Always two rounds, both using the bout's single roundDuration
+                                // value.
+                                for (int f2 = 1; f2 < 3; f2++)
+                                {
+
+                                    Rounds rd = new Rounds();
+                                    rd.ID = f2;
+                                    rd.Duration = Convert.ToInt32(webJsonResponseFights.SelectToken("fights[" + fight + "].roundDuration").ToString());
+                                    rd.IDDB = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].round" + f2 + "Id");
+                                    f.AddRounds(rd);
+
+                                }
+                                for (int f3 = 0; f3 < ((JToken)webJsonResponseFights).SelectToken("fights[" + fight + "].fightReferees").Count(); f3++)
+                                {
+
+                                    Referees r = new Referees();
+                                    r.IDDB = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].fightReferees[" + f3 + "].id");
+                                    r.Name = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].fightReferees[" + f3 + "].refereeDisplayName");
+                                    r.Number = int.Parse(webJsonResponseFights.SelectToken("fights[" + fight + "].fightReferees[" + f3 + "].refereeNumber").ToString());
+                                    r.Role = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].fightReferees[" + f3 + "].refereeRole");
+                                    f.AddReferee(r);
+
+
+                                }
+
+                                for (int f4 = 0; f4 < ((JToken)webJsonResponseFights).SelectToken("fights[" + fight + "].victoryTypes").Count(); f4++)
+                                {
+
+                                    RankingPoints r = new RankingPoints();
+                                    r.ID = int.Parse(webJsonResponseFights.SelectToken("fights[" + fight + "].victoryTypes[" + f4 + "].id").ToString());
+                                    r.AlternateName = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].victoryTypes[" + f4 + "].alternateName");
+                                    r.Name = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].victoryTypes[" + f4 + "].name");
+                                    r.Winner = int.Parse(webJsonResponseFights.SelectToken("fights[" + fight + "].victoryTypes[" + f4 + "].winner").ToString());
+                                    r.Loser = int.Parse(webJsonResponseFights.SelectToken("fights[" + fight + "].victoryTypes[" + f4 + "].loser").ToString());
+                                    f.AddRankingPoints(r);
+
+                                }
+
+
+                                f.AgeGroupName = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].audienceName");
+                                f.CompetID = (string)webJsonResponse.SelectToken("events[" + evento + "].id"); // CompetitionID
+                                f.CompetitionName = (string)webJsonResponse.SelectToken("events[" + evento + "].name");
+                                f.FightNumber = Convert.ToInt32(webJsonResponseFights.SelectToken("fights[" + fight + "].fightNumber").ToString());
+                                f.IDDB = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].id");
+                                f.Mat = Imat;
+                                f.MatIDDB = matIndex;
+                                f.MatName = (string)webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].name");
+                                f.Round = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].round");
+                                f.ScoreBoardType = (string)webJsonResponse.SelectToken("events[" + evento + "].scoreboardType");
+                                f.Sport = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].weightCategoryShortName");
+                                f.SportEventWeightCategoryId = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].sportEventWeightCategoryId");
+                                f.SportId = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].sportId");
+                                f.Need2Refresh = (bool)webJsonResponseFights.SelectToken("fights[" + fight + "].needsRefresh");
+                                // An empty expectedStartDate leaves ExpectedStartTime at MinValue,
+                                // which FightTime shows as "-".
+                                if ((string)webJsonResponseFights.SelectToken("fights[" + fight + "].expectedStartDate") != "")
+                                f.ExpectedStartTime = (DateTime)webJsonResponseFights.SelectToken("fights[" + fight + "].expectedStartDate");
+
+                                f.Branding = (string)webJsonResponse.SelectToken("events[" + evento + "].branding");
+
+                                f.IsIndividual = (bool)webJsonResponse.SelectToken("events[" + evento + "].isIndividualEvent");
+                                f.isTeam = (bool)webJsonResponse.SelectToken("events[" + evento + "].isTeamEvent");
+                                f.InjuryTimeDuration = Convert.ToInt32(webJsonResponseFights.SelectToken("fights[" + fight + "].injuryTime").ToString());
+                                // Activity and break lengths are fixed at 30 here rather than read
+                                // from the server.
+                                f.ActivityTimeDuration = 30;
+                                f.ActivityTime = (bool)webJsonResponseFights.SelectToken("fights[" + fight + "].activityTime");
+                                f.Warnings = (bool)webJsonResponseFights.SelectToken("fights[" + fight + "].warnings");
+                                f.Cautions = (bool)webJsonResponseFights.SelectToken("fights[" + fight + "].cautions");
+                                f.BreakDuration = 30;
+                                f.CountDown = true;
+
+                                // With a count-down the clock starts at the total bout time, e.g.
+                                // 2 rounds of 180 s gives 00:06:00. RoundsList always has two
+                                // entries at this point, so index 0 exists.
+                                if (f.CountDown)
+                                    f.Clock = TimeSpan.FromSeconds(f.RoundsList.Count() * f.RoundsList[0].Duration);
+
+                                f.Versus = "(" + f.FightersList[0].TeamAlternateName + ") " + f.FightersList[0].DisplayName + " vs (" + f.FightersList[1].TeamAlternateName + ") " + f.FightersList[1].DisplayName;
+                                // Bouts missing either fighter ID are dropped from the list.
+                                if(f.FightersList[0].IDDB!="" && f.FightersList[1].IDDB != "")
+                                FightListArena.AddFight(f);
+                            }
+                        }
+
+                    }
+                }
+               
+            }
+            catch (Exception Ex)
+            {
+                Debug.WriteLine(Ex.Message);
+            }
+            // Runs even after an exception, so the grid reflects what was loaded.
+            RefreshGrid(cbx_mat.SelectedIndex + 1);
+        }
+        /// <summary>
+        /// Mat is 1-based; the value equal to the item count (5) means "Any" and shows every bout.
+        /// 0 or less, meaning no selection, leaves the grid unchanged.
+        /// </summary>
+        private void RefreshGrid(int Mat)
+        {
+            if (Mat > 0)
+            {
+                Fight ff = new Fight();
+                if (Mat == cbx_mat.Items.Count)
+                {
+                    // Shares the loaded list rather than copying it.
+                    ff.FightsList = FightListArena.FightsList;
+                }
+                else
+                {
+                    if (FightListArena != null) { 
+                        foreach (Fight f in FightListArena.FightsList.Where(f => f.Mat == Mat))
+                        {
+                            ff.AddFight(f);
+                        }
+                    }
+                }
+                dgMatches.ItemsSource = ff.FightsList;
+                // ItemsSource is a plain List without change notification, so the view has to be
+                // refreshed explicitly.
+                dgMatches.Items.Refresh();
+            }
+        }
+
+        /// <summary>
+        /// Loads through the owner window and blocks on Result, so the UI thread waits for the
+        /// load. Owner must be a MainWindow.
+        /// </summary>
+        private void btn_refresh_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                if (cbx_mat.Items.Count > 0)
+                {
+
+                    dgMatches.IsEnabled = false;
+                    MainWindow owner = Owner as MainWindow;
+                    var task = owner.RefreshFights(GetMatSelection());
+                   
+                    FightListArena = task.Result;
+                    
+                    RefreshGrid(GetMatSelection());
+
+                    owner.BKUP();
+                    dgMatches.IsEnabled = true;
+                }
+            }
+            catch(Exception Ex)
+            {
+                // Only errors that carry an inner exception, such as those wrapped by the task,
+                // are shown correctly here.
+                MessageBox.Show(Ex.InnerException.Message);
+            }
+
+        }
+
+        private void cbx_mat_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            RefreshGrid(cbx_mat.SelectedIndex + 1);
+        }
+
+        private void Window_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+
+            if (e.ChangedButton == MouseButton.Left)
+                this.DragMove();
+        }
+
+        private void Window_ContentRendered(object sender, EventArgs e)
+        {
+            
+        }
+        /// <summary>
+        /// For a selected item this returns index + 1, so "Any" gives 5, the value RefreshGrid
+        /// treats as all mats.
+        /// </summary>
+        private int GetMatSelection()
+        {
+            int mat = -1;
+            if (cbx_mat.SelectedIndex == cbx_mat.Items.Count)
+                mat = 99;
+            else
+                mat = cbx_mat.SelectedIndex + 1;
+            return mat;
+        }
+    }
+}
