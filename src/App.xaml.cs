@@ -6,7 +6,7 @@ namespace BrivaTec {
 
   public partial class App : Application {
 
-    private bool ShowScoreBoard { get; set; }
+    internal bool ShowScoreBoard { get; set; }
 
     protected override void OnStartup(StartupEventArgs e) {
 

@@ -18,7 +18,10 @@ namespace BrivaTec
     #endregion
 
     #region "déclarations" 
-        public MainWindow()
+        /// <summary>
+        /// Called once by the constructor in MainWindow.xaml.cs, before anything else there.
+        /// </summary>
+        private void BuildWindow()
         {
             // The window has no pointer on screen at any time, since the desk is driven by touch.
             this.Cursor = Cursors.None;
@@ -33,6 +36,21 @@ namespace BrivaTec
             // the event.
             grd_mainUI.MouseMove += OnGlobalMouseMove;
             grd_alternateUI.MouseMove += OnGlobalMouseMove;
+        }
+
+        /// <summary>
+        /// Ends a press on a point that was released outside the points strip, where the strip's
+        /// own button-up handlers never hear it.
+        /// </summary>
+        private void OnGlobalMouseMove(object sender, MouseEventArgs e)
+        {
+            if (e.LeftButton == MouseButtonState.Released && (isDown || isDragging))
+            {
+                isDown = false;
+                isDragging = false;
+                if (realDragSource != null)
+                    realDragSource.ReleaseMouseCapture();
+            }
         }
 
         #region "interface"
@@ -509,6 +527,42 @@ namespace BrivaTec
             tbk_nm_Bname = NewElement<TextBlock>(next);
             btn_MatchReady = NewButton(next, btn_MatchReady_Click);
             btn_selectANewMatch = NewButton(next, btn_selectANewMatch_Click);
+
+            // storyboards the constructor looks up by key
+            RepeatBehavior blink = RepeatBehavior.Forever, pulse = new RepeatBehavior(1);
+            AddStoryboard("storyAactivityBlink", OpacityProperty, 1, 0.2, 0.5, blink, tbx_Aactivity, tbx_alt_Aactivity);
+            AddStoryboard("storyBactivityBlink", OpacityProperty, 1, 0.2, 0.5, blink, tbx_Bactivity, tbx_alt_Bactivity);
+            AddStoryboard("storyAinjuryBlink", OpacityProperty, 1, 0.2, 0.5, blink, tbx_Ainjury, tbx_alt_Ainjury);
+            AddStoryboard("storyBinjuryBlink", OpacityProperty, 1, 0.2, 0.5, blink, tbx_Binjury, tbx_alt_Binjury);
+            AddStoryboard("StoryAchallengeRequested", OpacityProperty, 1, 0.2, 0.5, pulse, grd_ChallengeArqst);
+            AddStoryboard("StoryBchallengeRequested", OpacityProperty, 1, 0.2, 0.5, pulse, grd_ChallengeBrqst);
+            AddStoryboard("StoryAaltchallengeRequested", OpacityProperty, 1, 0.2, 0.5, pulse, grd_alt_ChallengeArqst);
+            AddStoryboard("StoryBaltchallengeRequested", OpacityProperty, 1, 0.2, 0.5, pulse, grd_alt_ChallengeBrqst);
+            AddStoryboard("sbProgressBar", ProgressBar.ValueProperty, 0, 100, 7, null, pbr_nextMatch);
+        }
+
+        /// <summary>
+        /// Puts a storyboard into the window's resources under key, with one animation of property
+        /// for each target. A repeat makes each animation run back to its start that many times;
+        /// without one it runs once from from to to. SetTarget is used because the elements built
+        /// here are in no name scope.
+        /// </summary>
+        private void AddStoryboard(string key, DependencyProperty property, double from, double to, double seconds, RepeatBehavior? repeat, params UIElement[] targets)
+        {
+            var storyboard = new Storyboard();
+            foreach (var target in targets)
+            {
+                var animation = new DoubleAnimation(from, to, System.TimeSpan.FromSeconds(seconds));
+                if (repeat.HasValue)
+                {
+                    animation.AutoReverse = true;
+                    animation.RepeatBehavior = repeat.Value;
+                }
+                Storyboard.SetTarget(animation, target);
+                Storyboard.SetTargetProperty(animation, new PropertyPath(property));
+                storyboard.Children.Add(animation);
+            }
+            Resources[key] = storyboard;
         }
 
         /// <summary>

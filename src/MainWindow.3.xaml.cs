@@ -1,4 +1,15 @@
+using Color = BrivaTec.WinnerColor;
+
 namespace BrivaTec {
+  /// <summary>
+  /// The values of Fight.Winner, named by the side's colour: no winner, side A, side B.
+  /// </summary>
+  static class WinnerColor {
+    public const int None = 0;
+    public const int Red = 1;
+    public const int White = 2;
+  }
+
   public partial class MainWindow : System.Windows.Window {
     private void TimerTiming_Tick (object sender, System.EventArgs e) {
       if (!FIGHT.BreakingTime) {
@@ -543,7 +554,7 @@ namespace BrivaTec {
     //============================================================================================
     //    UDP
     //============================================================================================
-    public void UdpSend (string type, string message, System.Net.IPEndPoint ip) {
+    public void UdpSend (string type, string message = null, System.Net.IPEndPoint ip = null) {
       try {
         switch (type) {
           case "clk":

@@ -1,4 +1,3 @@
-using Launcher;
 using Newtonsoft.Json;
 using System;
 using System.IO.Ports;

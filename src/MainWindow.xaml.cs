@@ -157,7 +157,7 @@ namespace BrivaTec
 
         public MainWindow()
         {
-            InitializeComponent();
+            BuildWindow();
 
             DataContext = this;
 
@@ -231,8 +231,8 @@ namespace BrivaTec
             // Move window to saved position
             Left = Setups.Instance.UiX; Top = Setups.Instance.UiY; WindowState = Setups.Instance.UiState;
 
-            // Shows the scoreBaord if applicable
-            if (Setups.Instance.ScoreBoardShow)
+            // Shows the scoreBaord if applicable, unless the program was started with "noscoreboard"
+            if (Setups.Instance.ScoreBoardShow && ((App)Application.Current).ShowScoreBoard)
                 ShowScoreBoard();
 
             // if it's first use, ask user to do ARENA setups
