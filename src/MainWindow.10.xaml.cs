@@ -2,6 +2,8 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
 using System.Windows.Shapes;
+using System.Windows.Media;
+using System.Reflection;
 using System.Windows.Media.Animation;
 using System.IO.Ports;
 using System.Windows.Threading;
@@ -286,33 +288,43 @@ namespace BrivaTec
             PreviewKeyDown += Window_PreviewKeyDown;
             KeyDown += Window_KeyDown;
 
+            // the menu above the layouts, the progress bar below them
             var root = new Grid();
             Content = root;
+            root.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            root.RowDefinitions.Add(new RowDefinition());
+            root.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
 
             // menu
             grd_menu = NewElement<Grid>(root);
             menu = new Menu();
             grd_menu.Children.Add(menu);
-            SetupConnection = NewMenuItem(SetupConnection_Click);
-            Clear_flags = NewMenuItem(Clear_flags_Click);
-            Show_ScoreBoard = NewMenuItem(Show_ScoreBoard_Click);
-            Hide_ScoreBoard = NewMenuItem(Hide_ScoreBoard_Click);
-            Logo_Full = NewMenuItem(Logo_Fullscreen_Click);
-            Exit = NewMenuItem(Exit_Click);
-            Load_Matches = NewMenuItem(Load_Matches_Click);
-            Load_Empty_Matches = NewMenuItem(Load_Empty_Matches_Click);
-            Force_Start_Match = NewMenuItem(Force_Start_Match_Click);
-            Unlock = NewMenuItem(Unlock_Click);
-            Bumper = NewMenuItem(Bumper_Click);
-            UI = NewMenuItem(UI_Click);
-            EnableNewMatch = NewMenuItem(EnableNewMatch_Click);
-            DisableNewMatch = NewMenuItem(DisableNewMatch_Click);
-            Demo = NewMenuItem(Demo_Click);
-            NewMenuItem(About_Click);
+            SetupConnection = NewMenuItem("Connection setup", SetupConnection_Click);
+            Clear_flags = NewMenuItem("Clear flags", Clear_flags_Click);
+            Show_ScoreBoard = NewMenuItem("Show scoreboard", Show_ScoreBoard_Click);
+            Hide_ScoreBoard = NewMenuItem("Hide scoreboard", Hide_ScoreBoard_Click);
+            Logo_Full = NewMenuItem("Full screen logo", Logo_Fullscreen_Click);
+            Exit = NewMenuItem("Exit", Exit_Click);
+            Load_Matches = NewMenuItem("Load matches", Load_Matches_Click);
+            Load_Empty_Matches = NewMenuItem("Load empty match", Load_Empty_Matches_Click);
+            Force_Start_Match = NewMenuItem("Force match start", Force_Start_Match_Click);
+            Unlock = NewMenuItem("Unlock buttons", Unlock_Click);
+            Bumper = NewMenuItem("Challenge bumper", Bumper_Click);
+            UI = NewMenuItem("Switch layout", UI_Click);
+            EnableNewMatch = NewMenuItem("Show next match panel", EnableNewMatch_Click);
+            DisableNewMatch = NewMenuItem("Hide next match panel", DisableNewMatch_Click);
+            Demo = NewMenuItem("Demo mode", Demo_Click);
+            NewMenuItem("Manual match", Manual_Match_Click);
+            NewMenuItem("Setup", Setup_Click);
+            NewMenuItem("Show overlay", Show_Incrustation_Click);
+            NewMenuItem("Hide overlay", Hide_Incrustation_Click);
+            NewMenuItem("Maximize scoreboard", Maximize_ScoreBoard_Click);
+            NewMenuItem("About", About_Click);
 
             // main layout
             grd_mainUI = NewElement<Grid>(root);
-            Grid main = grd_mainUI;
+            Grid.SetRow(grd_mainUI, 1);
+            Panel main = NewElement<WrapPanel>(grd_mainUI);
             grd_demo = NewElement<Grid>(main);
             tbx_fightNumber = NewTextBox(main, false);
             tbx_sport = NewTextBox(main, false);
@@ -353,7 +365,7 @@ namespace BrivaTec
             grd_Ascore = NewElement<Grid>(main);
             tbk_Ascore = NewElement<TextBlock>(main);
             grd_Aavantage = NewElement<Grid>(main);
-            rct_Aavantage = NewElement<Rectangle>(main);
+            rct_Aavantage = NewElement<Rectangle>(grd_Aavantage);
             btn_Aplus1 = NewButton(main, btn_score);
             btn_Aplus2 = NewButton(main, btn_score);
             btn_Aplus4 = NewButton(main, btn_score);
@@ -361,7 +373,7 @@ namespace BrivaTec
             grd_Bscore = NewElement<Grid>(main);
             tbk_Bscore = NewElement<TextBlock>(main);
             grd_Bavantage = NewElement<Grid>(main);
-            rct_Bavantage = NewElement<Rectangle>(main);
+            rct_Bavantage = NewElement<Rectangle>(grd_Bavantage);
             btn_Bplus1 = NewButton(main, btn_score);
             btn_Bplus2 = NewButton(main, btn_score);
             btn_Bplus4 = NewButton(main, btn_score);
@@ -407,6 +419,7 @@ namespace BrivaTec
             scr_pts = NewElement<ScrollViewer>(main);
             stp_points = new StackPanel();
             scr_pts.Content = stp_points;
+            stp_points.AllowDrop = true;
             stp_points.PreviewMouseLeftButtonDown += stp_points_PreviewMouseLeftButtonDown;
             stp_points.PreviewMouseLeftButtonUp += stp_points_PreviewMouseLeftButtonUp;
             stp_points.PreviewMouseMove += stp_points_PreviewMouseMove;
@@ -417,12 +430,14 @@ namespace BrivaTec
 
             // alternate layout
             grd_alternateUI = NewElement<Grid>(root);
-            Grid alt = grd_alternateUI;
+            Grid.SetRow(grd_alternateUI, 1);
+            Panel alt = NewElement<WrapPanel>(grd_alternateUI);
             tbx_alt_fightNumber = NewTextBox(alt, false);
             tbx_alt_sport = NewTextBox(alt, false);
             tbx_alt_round = NewTextBox(alt, false);
             tbx_alt_clock = NewTextBox(alt, false);
             btnHelp = NewButton(alt, null);
+            AccessKeyManager.AddAccessKeyPressedHandler(btnHelp, btnHelp_AccessKeyPressed);
             btn_alt_startStop = NewButton(alt, btn_startStop_Click);
             btn_alt_break = NewButton(alt, btn_break_Click);
             btn_alt_round1 = NewButton(alt, btn_round_Click);
@@ -479,16 +494,17 @@ namespace BrivaTec
             grd_alt_Ascore = NewElement<Grid>(alt);
             tbk_alt_Ascore = NewElement<TextBlock>(alt);
             grd_alt_Aavantage = NewElement<Grid>(alt);
-            rct_alt_Aavantage = NewElement<Rectangle>(alt);
+            rct_alt_Aavantage = NewElement<Rectangle>(grd_alt_Aavantage);
             grd_alt_Bscore = NewElement<Grid>(alt);
             tbk_alt_Bscore = NewElement<TextBlock>(alt);
             grd_alt_Bavantage = NewElement<Grid>(alt);
-            rct_alt_Bavantage = NewElement<Rectangle>(alt);
+            rct_alt_Bavantage = NewElement<Rectangle>(grd_alt_Bavantage);
             btn_alt_clockSettings = NewButton(alt, btn_clockSettings_Click);
             btn_alt_endOfMatch = NewButton(alt, btn_endOfMatch_Click);
             scr_alt_pts = NewElement<ScrollViewer>(alt);
             stp_alt_points = new StackPanel();
             scr_alt_pts.Content = stp_alt_points;
+            stp_alt_points.AllowDrop = true;
             stp_alt_points.PreviewMouseLeftButtonDown += stp_alt_points_PreviewMouseLeftButtonDown;
             stp_alt_points.PreviewMouseLeftButtonUp += stp_alt_points_PreviewMouseLeftButtonUp;
             stp_alt_points.PreviewMouseMove += stp_alt_points_PreviewMouseMove;
@@ -506,11 +522,13 @@ namespace BrivaTec
 
             // next match loading
             grd_progressbar = NewElement<Grid>(root);
+            Grid.SetRow(grd_progressbar, 2);
             pbr_nextMatch = NewElement<ProgressBar>(grd_progressbar);
 
             // next match
             grd_nextMatch = NewElement<Grid>(root);
-            Grid next = grd_nextMatch;
+            Grid.SetRow(grd_nextMatch, 1);
+            Panel next = NewElement<WrapPanel>(grd_nextMatch);
             btn_selectAnotherMatch = NewButton(next, btn_selectAnotherMatch_Click);
             btn_preLoadMatch = NewButton(next, btn_preLoadMatch_Click);
             grd_nm_top = NewElement<Grid>(next);
@@ -527,6 +545,28 @@ namespace BrivaTec
             tbk_nm_Bname = NewElement<TextBlock>(next);
             btn_MatchReady = NewButton(next, btn_MatchReady_Click);
             btn_selectANewMatch = NewButton(next, btn_selectANewMatch_Click);
+
+            // a double click on an activity or bleeding label opens the clock window, a triple click
+            // on the bout's number, sport or round the match details
+            foreach (TextBlock label in new[] { tbk_Aactivity, tbk_Bactivity, tbk_Ainjury, tbk_Binjury })
+                label.MouseLeftButtonDown += tbk_actinj_Click;
+            foreach (TextBox box in new[] { tbx_fightNumber, tbx_sport, tbx_round })
+                box.AddHandler(PreviewMouseLeftButtonDownEvent, new MouseButtonEventHandler(tbk_matchInfos_MouseLeftButtonDown), true);
+
+            // every element carries its field's name, as x:Name would; a button the code gives no
+            // caption shows its name
+            foreach (FieldInfo field in typeof(MainWindow).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+            {
+                var element = field.GetValue(this) as FrameworkElement;
+                if (element == null || element is Window)
+                    continue;
+                element.Name = field.Name;
+                var button = element as Button;
+                if (button != null && button.Content == null)
+                    button.Content = field.Name;
+            }
+            btn_startStop.Content = "Start";
+            btn_alt_startStop.Content = "4";
 
             // storyboards the constructor looks up by key
             RepeatBehavior blink = RepeatBehavior.Forever, pulse = new RepeatBehavior(1);
@@ -566,28 +606,36 @@ namespace BrivaTec
         }
 
         /// <summary>
-        /// Adds the new element to the end of the parent's Children. In a Grid, children with no
-        /// row, column or z-index set overlap, and later ones draw on top. The order of calls in
-        /// InitializeComponent therefore sets the stacking: the alternate layout, progress bar and
-        /// next-match panel cover the main layout wherever they are visible.
+        /// Adds the new element to the end of the parent's Children. Inside the three layouts the
+        /// parent is a WrapPanel, so the controls stand side by side in call order. In the root
+        /// Grid the layouts share the middle row and later ones draw on top: the alternate layout
+        /// and the next-match panel cover the main layout wherever they are visible. Shapes get a
+        /// small size and an outline, so their fills show.
         /// </summary>
         private static T NewElement<T>(Panel parent) where T : UIElement, new()
         {
             // The new() constraint limits this helper to element types with a public parameterless
             // constructor.
             var element = new T();
+            var shape = element as Shape;
+            if (shape != null)
+            {
+                shape.Width = 20;
+                shape.Height = 20;
+                shape.Stroke = Brushes.Gray;
+            }
             parent.Children.Add(element);
             return element;
         }
 
         /// <summary>
         /// Works only after the menu field is assigned, since items go straight into menu.Items.
-        /// Items appear in call order. The last one, for About, is added without being kept in a
-        /// field.
+        /// Items appear in call order. The last six, from Manual match to About, are added without
+        /// being kept in a field.
         /// </summary>
-        private MenuItem NewMenuItem(RoutedEventHandler click)
+        private MenuItem NewMenuItem(string header, RoutedEventHandler click)
         {
-            var item = new MenuItem();
+            var item = new MenuItem { Header = header };
             item.Click += click;
             menu.Items.Add(item);
             return item;
@@ -632,6 +680,8 @@ namespace BrivaTec
         private static Rectangle NewClickableRectangle(Panel parent, MouseButtonEventHandler leftButtonDown)
         {
             var rectangle = NewElement<Rectangle>(parent);
+            // a transparent fill makes the whole area take the tap, not only the outline
+            rectangle.Fill = Brushes.Transparent;
             rectangle.MouseLeftButtonDown += leftButtonDown;
             return rectangle;
         }

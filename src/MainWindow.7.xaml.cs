@@ -111,6 +111,7 @@ namespace BrivaTec
                 txtBlk.TextAlignment = TextAlignment.Center;
                 buttonPoints.Content = txtBlk;
                 buttonPoints.Click += new RoutedEventHandler(btn_Points_Click);
+                buttonPoints.MouseRightButtonDown += btn_Points_MouseRightButtonDown;
                 // A point whose FighterID matches neither fighter still gets a button, but it adds
                 // to neither total and does not change AwinningRound.
                 if (fp.FighterID == FIGHT.FightersList[0].IDDB)
