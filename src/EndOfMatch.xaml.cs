@@ -60,6 +60,20 @@ namespace BrivaTec
             tbn_A.Foreground = (Brush)brushConverter.ConvertFromString(FIGHT.FightersList[0].TextColor);
             tbn_B.Background = (Brush)brushConverter.ConvertFromString(FIGHT.FightersList[1].Color);
             tbn_B.Foreground = (Brush)brushConverter.ConvertFromString(FIGHT.FightersList[1].TextColor);
+            // Classification button N shows RankingPointsList[N-1]; a button with no entry is not
+            // offered.
+            for (int n = 1; n <= 10; n++)
+            {
+                if (n > FIGHT.RankingPointsList.Count)
+                {
+                    ((Button)FindName("btn_point_" + n)).Visibility = Visibility.Hidden;
+                    continue;
+                }
+                RankingPoints rp = FIGHT.RankingPointsList[n - 1];
+                ((TextBlock)FindName("tbk_" + n + "_code")).Text = rp.AlternateName;
+                ((TextBlock)FindName("tbk_" + n + "_points")).Text = rp.Winner + "-" + rp.Loser;
+                ((TextBlock)FindName("tbk_" + n + "_description")).Text = rp.Name;
+            }
         }
 
         /*
@@ -131,7 +145,8 @@ namespace BrivaTec
             Debug.WriteLine(cbx_rankingPoints.SelectedValue.ToString());
             // Choosing an entry in the full list counts as a classification choice, so Validate
             // becomes available.
-            FIGHT.ChallengeRunning = true;
+            Victory = cbx_rankingPoints.SelectedIndex + 1;
+            VictoryClear = ((RankingPoints)cbx_rankingPoints.SelectedItem).AlternateName;
             btn_endOfMatch.IsEnabled = true;
         }
 

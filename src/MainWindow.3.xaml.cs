@@ -601,10 +601,10 @@ namespace BrivaTec {
 
           case "wmh":
             string color = null;
-            if (FIGHT.VictoryID > 0)
-              color = ";" + FIGHT.RankingPointsList.Find (r => r.ID == FIGHT.VictoryID).Winner + "-"
-                + FIGHT.RankingPointsList.Find (r => r.ID == FIGHT.VictoryID).Loser + " "
-                + FIGHT.RankingPointsList.Find (r => r.ID == FIGHT.VictoryID).AlternateName;
+            if (FIGHT.VictoryID >= 0)
+              color = ";" + FIGHT.RankingPointsList[FIGHT.VictoryID].Winner + "-"
+                + FIGHT.RankingPointsList[FIGHT.VictoryID].Loser + " "
+                + FIGHT.RankingPointsList[FIGHT.VictoryID].AlternateName;
             switch (FIGHT.Winner) {
               case Color.None:
                 message = type + ";(   )" + color + message;

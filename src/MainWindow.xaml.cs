@@ -278,7 +278,7 @@ namespace BrivaTec
                 try
                 {
                     // Each Fight in list is sent to Arena
-                    foreach (Fight f in FIGHTSCLOSED.FightsList)
+                    foreach (Fight f in FIGHTSCLOSED.FightsList.ToList())
                     {
                         // Doing procedure Async to be able to wait for answer before doing two things at the same time
                         Task<bool> isClosed = CloseMatch(f);
@@ -300,7 +300,7 @@ namespace BrivaTec
                 if (FIGHTSCLOSED != null && FIGHTSCLOSED.FightsList.Count == 0)
                 {
                     // deletes from memory
-                    FIGHTSCLOSED = null;
+                    FIGHTSCLOSED = new Fight();
 
                     // deletes from file
                     Properties.Settings.Default.FightsClosedQueue = "";
@@ -321,7 +321,7 @@ namespace BrivaTec
                 // comes back at the next start.
                 if (result2 == MessageBoxResult.Yes)
                 {
-                    FIGHTSCLOSED = null;
+                    FIGHTSCLOSED = new Fight();
                     Properties.Settings.Default.FightsClosedQueue = "";
                     Properties.Settings.Default.Save();
                 }

@@ -348,13 +348,14 @@ namespace BrivaTec
             
         }
         /// <summary>
-        /// For a selected item this returns index + 1, so "Any" gives 5, the value RefreshGrid
-        /// treats as all mats.
+        /// For a selected mat this returns index + 1 (1=A … 4=D). "Any", the last item, gives 99,
+        /// which MainWindow.RefreshFights reads as every mat and sets on each bout, so
+        /// RefreshGrid(99) shows them all.
         /// </summary>
         private int GetMatSelection()
         {
             int mat = -1;
-            if (cbx_mat.SelectedIndex == cbx_mat.Items.Count)
+            if (cbx_mat.SelectedIndex == cbx_mat.Items.Count - 1)
                 mat = 99;
             else
                 mat = cbx_mat.SelectedIndex + 1;
