@@ -257,8 +257,8 @@ namespace BrivaTec
             Button button = (Button)sender;
 
             // All four warning buttons are disabled before any change. They are enabled again by
-            // UpdateWarnings when a count is 1, or by the Completed handler once the
-            // second-warning animation ends.
+            // UpdateWarnings when a count is 1 or both counts are 0, or by the Completed handler
+            // once the second-warning animation ends.
             btn_AwngPlus.IsEnabled = false;
             btn_AwngMinus.IsEnabled = false;
             btn_BwngPlus.IsEnabled = false;
@@ -401,6 +401,13 @@ namespace BrivaTec
                     sb.wng_B2.Visibility = Visibility.Visible;
                     AnimationWarnings();
                     break;
+            }
+            if (FIGHT.Awarning == 0 && FIGHT.Bwarning == 0)
+            {
+                btn_AwngPlus.IsEnabled = true;
+                btn_AwngMinus.IsEnabled = true;
+                btn_BwngPlus.IsEnabled = true;
+                btn_BwngMinus.IsEnabled = true;
             }
             // The scoreboard peer is notified only after the local and scoreboard indicators are
             // updated.

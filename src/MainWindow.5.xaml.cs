@@ -49,14 +49,11 @@ namespace BrivaTec
                 }
                 else
                 {
-                    // The storyboard stops only when neither of A's timers is shown. The grids for
-                    // both athletes are hidden either way, so a later branch can hide B's box even
-                    // though B's flags are still set.
+                    // The storyboard stops only when neither of A's timers is shown. Only A's
+                    // grids are hidden; while sbAin holds, it keeps them visible for bleeding.
                     if (!FIGHT.AactivityShow && !FIGHT.AinjuryShow) sb.sbAin.Stop();
                     sb.grd_Atime.Visibility = Visibility.Hidden;
                     sb.grd_AtimeLabel.Visibility = Visibility.Hidden;
-                    sb.grd_Btime.Visibility = Visibility.Hidden;
-                    sb.grd_BtimeLabel.Visibility = Visibility.Hidden;
                 }
 
                 if (FIGHT.AinjuryShow)
@@ -90,12 +87,10 @@ namespace BrivaTec
                 else
                 {
                     // Same as the activity branch: sbAin stops only when both of A's flags are
-                    // off, but all four timer grids are hidden regardless.
+                    // off, and only A's grids are hidden.
                     if (!FIGHT.AactivityShow && !FIGHT.AinjuryShow) sb.sbAin.Stop();
                     sb.grd_Atime.Visibility = Visibility.Hidden;
                     sb.grd_AtimeLabel.Visibility = Visibility.Hidden;
-                    sb.grd_Btime.Visibility = Visibility.Hidden;
-                    sb.grd_BtimeLabel.Visibility = Visibility.Hidden;
                 }
 
                 if (FIGHT.BactivityShow)
@@ -107,11 +102,8 @@ namespace BrivaTec
                 }
                 else
                 {
-                    // Hides A's grids as well as B's, so the result depends on which of the four
-                    // blocks runs last.
+                    // Only B's grids are hidden; A's box is left alone.
                     if (!FIGHT.BactivityShow && !FIGHT.BinjuryShow) sb.sbBin.Stop();
-                    sb.grd_Atime.Visibility = Visibility.Hidden;
-                    sb.grd_AtimeLabel.Visibility = Visibility.Hidden;
                     sb.grd_Btime.Visibility = Visibility.Hidden;
                     sb.grd_BtimeLabel.Visibility = Visibility.Hidden;
                 }
@@ -141,8 +133,6 @@ namespace BrivaTec
                 else
                 {
                     if (!FIGHT.BactivityShow && !FIGHT.BinjuryShow) sb.sbBin.Stop();
-                    sb.grd_Atime.Visibility = Visibility.Hidden;
-                    sb.grd_AtimeLabel.Visibility = Visibility.Hidden;
                     sb.grd_Btime.Visibility = Visibility.Hidden;
                     sb.grd_BtimeLabel.Visibility = Visibility.Hidden;
                 }

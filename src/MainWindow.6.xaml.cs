@@ -173,7 +173,6 @@ namespace BrivaTec
             svg_alt_Bteam.Visibility = Visibility.Visible;
             btn_alt_round1.Visibility = Visibility.Visible;
             btn_alt_round2.Visibility = Visibility.Visible;
-            btn_alt_break.Visibility = Visibility.Visible;
             btn_alt_endOfMatch.Visibility = Visibility.Visible;
             btn_alt_Achallenge.Visibility = Visibility.Visible;
             btn_alt_Aplus1.Visibility = Visibility.Visible;

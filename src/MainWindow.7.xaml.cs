@@ -149,6 +149,7 @@ namespace BrivaTec
                 // step has decided it.
                 FIGHT.Avantage = 0;
                 btn_avantage.Visibility = Visibility.Visible;
+                btn_alt_avantage.Visibility = Visibility.Visible;
                 // The counts cover the whole fight, not only the current round.
                 var FAp5 = FIGHT.FightPointsList.Where(fpts => fpts.Point == 5 && fpts.FighterID == FIGHT.FightersList[0].IDDB);
                 var FBp5 = FIGHT.FightPointsList.Where(fpts => fpts.Point == 5 && fpts.FighterID == FIGHT.FightersList[1].IDDB);

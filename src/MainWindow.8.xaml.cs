@@ -706,7 +706,9 @@ namespace BrivaTec
 
             this.sb.tbk_victory.Text = victory;
             // The victory text is set before the animation starts, so it appears already filled
-            // in.
+            // in. The banner is hidden between bouts, so it is shown before it fades in.
+            this.sb.grd_winnerBackground.Visibility = Visibility.Visible;
+            this.sb.grd_winner.Visibility = Visibility.Visible;
             this.sb.sbWINin.Begin();
             this.UpdateActivityInjury("win");
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 
 namespace BrivaTec
 {
@@ -165,9 +166,9 @@ namespace BrivaTec
         }
         public void AddFightPoints(FightPoints f)
         {
-            // The new ID is Count + 1; after a removal this can repeat an existing ID, so ID is
-            // unique only while nothing has been removed.
-            f.ID = FightPointsList.Count + 1;
+            // The new ID is one more than the highest in the list, so it stays unique after a
+            // removal.
+            f.ID = FightPointsList.Count == 0 ? 1 : FightPointsList.Max(p => p.ID) + 1;
             f.ORDER = f.ID;
             FightPointsList.Add(f);
         }

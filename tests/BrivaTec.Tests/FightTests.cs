@@ -71,6 +71,22 @@ namespace BrivaTec.Tests
         }
 
         [Fact]
+        public void AddFightPoints_AfterADeleteGivesAnIdNoPointHas()
+        {
+            var fight = new Fight();
+            fight.AddFightPoints(new FightPoints { Point = 1 });
+            fight.AddFightPoints(new FightPoints { Point = 2 });
+            fight.AddFightPoints(new FightPoints { Point = 4 });
+            fight.RemoveFightPoints(1);
+
+            fight.AddFightPoints(new FightPoints { Point = 5 });
+
+            Assert.Equal(new[] { 2, 3, 4 }, fight.FightPointsList.Select(p => p.ID));
+            fight.RemoveFightPoints(3);
+            Assert.Equal(new[] { 2, 5 }, fight.FightPointsList.Select(p => p.Point));
+        }
+
+        [Fact]
         public void RemoveFightPoints_RemovesThePointWithThatIdAndIgnoresIdsNotAboveZero()
         {
             var fight = new Fight();
