@@ -541,7 +541,7 @@ namespace BrivaTec
                 }
 
                 // Declares the query that will be sent to the fight
-                string FTdata = string.Format("fighter={0}&victoryType={1}&second={2}", f.FightersList[f.Winner - 1].IDDB, f.VictoryIDclear, f.Clock.TotalSeconds);
+                string FTdata = string.Format("fighter={0}&victoryType={1}&second={2}", f.Winner == 0 ? "" : f.FightersList[f.Winner - 1].IDDB, f.VictoryIDclear, f.Clock.TotalSeconds);
                 byte[] FTbyteArray = Encoding.UTF8.GetBytes(FTdata);
                 // The ranking-point call goes to the bout's own IDDB and runs only after every
                 // point has been sent, so a failure on any point request skips it.
