@@ -1,6 +1,6 @@
 // Stand-in for the competition server ("Arena") that the console loads its bouts from and sends
-// its results to. It serves the routes the console calls from arena-data.json and keeps what is
-// posted in memory, so a result it records takes the bout off the open list. Sign-in is not
+// its results to. It serves the routes the console calls from arena-data.json and keeps the
+// results posted in memory, so a result it records takes the bout off the open list. Sign-in is not
 // rebuilt: any token request gets a new token, and the other routes answer 401 without one.
 using System.Text.Json.Nodes;
 
@@ -11,8 +11,6 @@ var app = builder.Build();
 var data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "arena-data.json")))!;
 var fights = data["fights"]!.AsArray().Select(f => f!.AsObject()).ToList();
 var tokens = new HashSet<string>();
-var started = new HashSet<string>();
-var points = new List<JsonObject>();
 var results = new Dictionary<string, JsonObject>();
 var state = new object();
 
@@ -74,8 +72,6 @@ app.MapPost("/api/json/fight/get/{fightId}/starting", async (string fightId, Htt
     var form = await request.ReadFormAsync();
     if (Fight(fightId) == null)
         return Results.NotFound();
-    lock (state)
-        started.Add(fightId);
     return Results.Ok(Form(form, "id"));
 });
 
@@ -86,8 +82,6 @@ app.MapPost("/api/json/technical-point/{roundId}", async (string roundId, HttpRe
         return Results.NotFound();
     var point = Form(form, "fighter", "points", "second");
     point["round"] = roundId;
-    lock (state)
-        points.Add(point);
     return Results.Json(point, statusCode: StatusCodes.Status201Created);
 });
 
