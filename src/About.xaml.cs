@@ -9,7 +9,7 @@ namespace BrivaTec {
 		public About() {
 			InitializeComponent();
 			btn_sendBug.Content = "S\r\ne\r\nn\r\nd";
-			try { lbl_version.Content = AssemblyName.GetAssemblyName("BrivaTec.exe").Version.ToString(); }
+			try { lbl_version.Content = Assembly.GetExecutingAssembly().GetName().Version.ToString(); }
 			catch { lbl_version.Content = "Error reading version"; }
 			tbx_feedback.Focus();
 		}

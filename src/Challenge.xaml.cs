@@ -71,12 +71,11 @@ namespace BrivaTec
                     wnd.UdpSend("ch" + Who, ";r;", null);
                     wnd.ChellengeFill();
                     // The window closes after one second so the canceled text stays visible first;
-                    // the timer is never stopped, but Close on an already closed window does
-                    // nothing.
+                    // the timer stops on its first tick.
                     DispatcherTimer dt = new DispatcherTimer(DispatcherPriority.Background);
                     dt.Interval = TimeSpan.FromSeconds(1);
                     dt.IsEnabled = true;
-                    dt.Tick += (object s, EventArgs ev) => Close();
+                    dt.Tick += (object s, EventArgs ev) => { dt.Stop(); Close(); };
                     break;
                 case "btn_challengeWon":
                     wnd.sb.lbl_challenge.Content = "CHALLENGE WON";
@@ -122,8 +121,9 @@ namespace BrivaTec
             wnd.sb.sbChallengeOUT.BeginTime = TimeSpan.FromSeconds(4);
 
             wnd.sb.sbChallengeOUT.Begin();
-            // Completed is subscribed on every close, so the handler runs once for each window
+            // Completed is detached first, so the handler runs once however many windows were
             // opened so far.
+            wnd.sb.sbChallengeOUT.Completed -= wnd.SbChallengeOUT_Completed;
             wnd.sb.sbChallengeOUT.Completed += wnd.SbChallengeOUT_Completed;
             wnd.FIGHT.ChallengeRunning = false;
             wnd.Focus();

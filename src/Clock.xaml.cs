@@ -25,10 +25,13 @@ namespace BrivaTec {
 		private void btn_valid_Click(object sender, RoutedEventArgs e) {
 			var M = Owner as MainWindow;
 
-			M.FIGHT.InjuryTimeDuration = int.Parse(tbx_injuryDuration.Text);
-			M.FIGHT.ActivityTimeDuration = int.Parse(tbx_activityDuration.Text);
-			M.FIGHT.RoundsList[0].Duration = int.Parse(tbx_roundDuration.Text);
-			M.FIGHT.RoundsList[1].Duration = int.Parse(tbx_roundDuration.Text);
+			// An empty or overlong duration keeps the window open, and nothing is changed.
+			if (!int.TryParse(tbx_injuryDuration.Text, out int injury) || !int.TryParse(tbx_activityDuration.Text, out int activity)
+				|| !int.TryParse(tbx_roundDuration.Text, out int round)) return;
+			M.FIGHT.InjuryTimeDuration = injury;
+			M.FIGHT.ActivityTimeDuration = activity;
+			M.FIGHT.RoundsList[0].Duration = round;
+			M.FIGHT.RoundsList[1].Duration = round;
 			M.FIGHT.CountDown = (bool)cbx_countDown.IsChecked;
 			M.FIGHT.LogoFormatExtension = (string)tbx_format.Text;
 			Close();

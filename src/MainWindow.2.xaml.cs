@@ -205,7 +205,7 @@ namespace BrivaTec {
             string ev1_name = (string)o.SelectToken("events.items[0].fullName");
             string ev1_id = (string)o.SelectToken("events.items[0].id");
             string ev1_logo = (string)o.SelectToken("events.items[0].logo");
-            string ev1_category = (string)o.SelectToken("events.items[0].sports.0.name");
+            string ev1_category = (string)o.SelectToken("events.items[0].sports[0].name");
             string template = (string)o.SelectToken("events.template");
             int countItem = o.SelectToken("events.items").Count();
             int countSport = o.SelectToken("events.items[0].sports").Count();
@@ -351,9 +351,10 @@ namespace BrivaTec {
                                     // An explicit bool cast throws when needsRefresh is missing or
                                     // null, which ends the whole refresh through the catch below.
                                     f.Need2Refresh = (bool)oFight.SelectToken("fights[" + iFight + "].needsRefresh");
-                                    // An empty expectedStartDate leaves ExpectedStartTime at its
-                                    // default instead of throwing on the DateTime cast.
-                                    if ((string)oFight.SelectToken("fights[" + iFight + "].expectedStartDate") != "") f.ExpectedStartTime = (DateTime)oFight.SelectToken("fights[" + iFight + "].expectedStartDate");
+                                    // An empty, null or absent expectedStartDate leaves
+                                    // ExpectedStartTime at its default instead of throwing on the
+                                    // DateTime cast.
+                                    if (!string.IsNullOrEmpty((string)oFight.SelectToken("fights[" + iFight + "].expectedStartDate"))) f.ExpectedStartTime = (DateTime)oFight.SelectToken("fights[" + iFight + "].expectedStartDate");
                                     //Competition itself
                                     f.Branding = (string)oCompetition.SelectToken("events[" + iCompetition + "].branding");
                                     f.IsIndividual = (bool)oCompetition.SelectToken("events[" + iCompetition + "].isIndividualEvent");

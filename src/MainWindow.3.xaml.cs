@@ -185,7 +185,7 @@ namespace BrivaTec {
 
       FIGHT.BreakingTime = false;
       grd_mainUI.Background = (System.Windows.Media.Brush)new System.Windows.Media.BrushConverter ().ConvertFrom ("#FF535252");
-      ClockMem = System.TimeSpan.FromSeconds (System.Convert.ToDouble ((FIGHT.RoundsList.Count - 1) * FIGHT.RoundsList[FIGHT.CurrentRound - 1].Duration));
+      ClockMem = System.TimeSpan.FromSeconds (System.Convert.ToDouble ((FIGHT.CurrentRound - 1) * FIGHT.RoundsList[FIGHT.CurrentRound - 1].Duration));
       FIGHT.Clock = ClockMem;
 
       string temp = FIGHT.Clock.ToString (@"m\:ss\.f");
@@ -465,7 +465,7 @@ namespace BrivaTec {
           if (BreakMem.TotalSeconds != FIGHT.BreakDuration)
           {
             BreakMem = System.TimeSpan.FromSeconds (System.Convert.ToDouble (FIGHT.BreakDuration));
-            string str = ClockMem.ToString (@"ss\.f");
+            string str = (System.TimeSpan.FromSeconds (System.Convert.ToDouble (FIGHT.BreakDuration)) - BreakMem).ToString (@"ss\.f");
             tbx_clock.Text = str;
             tbx_alt_clock.Text = str;
             sb.lbl_clock.Content = str.Remove (str.Length - 2);
@@ -690,8 +690,8 @@ namespace BrivaTec {
       catch (System.Exception ex) {
         if (!System.Diagnostics.Debugger.IsAttached) {
           string path = @"/UWWerror.log";
-          // Create file to write to. 
-          using (System.IO.StreamWriter sw = System.IO.File.CreateText (path)) {
+          // Append to the file, so earlier errors are kept.
+          using (System.IO.StreamWriter sw = System.IO.File.AppendText (path)) {
             sw.WriteLine (System.DateTime.Now.ToShortDateString () + "   ->   " + ex.Message);
           }
         }

@@ -20,12 +20,18 @@ namespace BrivaTec
     {
         private void UDPResquest(string type)
         {
-            // Every request is appended to bumpLog.txt before it is handled. This line sits
-            // outside the try, so a failure to open the log stops the request from being
-            // processed.
-            using (StreamWriter file = new StreamWriter(AppDomain.CurrentDomain.BaseDirectory + "\\bumpLog.txt", true))
+            // Every request is appended to bumpLog.txt before it is handled. A log that cannot be
+            // opened is skipped, so the request is still processed.
+            try
             {
-                file.WriteLine("New Bump Request " + type + " received at " + DateTime.Now.ToString("dd-MM-yyyy HH:mm:ss") + "\n\r");
+                using (StreamWriter file = new StreamWriter(AppDomain.CurrentDomain.BaseDirectory + "\\bumpLog.txt", true))
+                {
+                    file.WriteLine("New Bump Request " + type + " received at " + DateTime.Now.ToString("dd-MM-yyyy HH:mm:ss") + "\n\r");
+                }
+            }
+            catch (Exception ex)
+            {
+                Debug.WriteLine(ex.Message);
             }
             try //Traffico UDP in arrivo dalla Challenge Bumper App
             {
@@ -48,10 +54,11 @@ namespace BrivaTec
                         DispatcherTimer defibrillator = new DispatcherTimer(DispatcherPriority.Background);
                         defibrillator.Interval = TimeSpan.FromSeconds(10);
                         defibrillator.IsEnabled = true; //starts the timer
-                        // When the timer ticks, both sides are cleared, not only the side that
-                        // made the request.
+                        // When the timer ticks once, both sides are cleared, not only the side
+                        // that made the request.
                         defibrillator.Tick += new EventHandler((s, e) =>
                         {
+                            defibrillator.Stop();
                             cb.elp_A.Fill = new SolidColorBrush(Colors.White);
                             sb.grd_ChallengeA.Visibility = Visibility.Hidden;
                             cb.elp_B.Fill = new SolidColorBrush(Colors.White);
@@ -118,7 +125,14 @@ namespace BrivaTec
                         LinearGradientBrush backgroundChallengeB = new LinearGradientBrush(colorB, caseB1, 90);
                         Brush foregroundChallengeB = (Brush)bc.ConvertFromString(FIGHT.FightersList[1].TextColor);
 
-                        // These handlers are attached on every challenge that starts, not once.
+                        // These handlers are detached first, so each stays attached once however
+                        // many challenges start.
+                        sb.sbChallengeIN.Completed -= SbChallengeIN_Completed;
+                        sb.sbChallengeBlink.Completed -= SbChallengeBlink_Completed;
+                        sbAchallengeRequest.Completed -= SbAchallengeRequest_Completed;
+                        sbBchallengeRequest.Completed -= SbBchallengeRequest_Completed;
+                        sbAaltchallengeRequest.Completed -= SbAaltchallengeRequest_Completed;
+                        sbBaltchallengeRequest.Completed -= SbBaltchallengeRequest_Completed;
                         sb.sbChallengeIN.Completed += SbChallengeIN_Completed;
                         sb.sbChallengeBlink.Completed += SbChallengeBlink_Completed;
                         sbAchallengeRequest.Completed += SbAchallengeRequest_Completed;
@@ -216,9 +230,9 @@ namespace BrivaTec
                     // The second Replace then gives 4.
                     Int32.TryParse(button.Name.Replace("btn_Aplus", ""), out Int32 pointsA);
                     if (pointsA == 0) Int32.TryParse(button.Name.Replace("btn_alt_Aplus", ""), out pointsA);
-                    // The check is strict: with ScoreLimit 10 and a score of 6, +4 is refused
-                    // because 10 is not less than 10.
-                    if (FIGHT.Ascore + pointsA < ScoreLimit) FIGHT.Ascore = FIGHT.Ascore + pointsA;
+                    // As with +1, the score may reach ScoreLimit: with ScoreLimit 10 and a score
+                    // of 6, +4 gives 10, while +5 is refused.
+                    if (FIGHT.Ascore + pointsA <= ScoreLimit) FIGHT.Ascore = FIGHT.Ascore + pointsA;
                     FIGHT.AddFightPoints(new FightPoints() { Clock = (int)FIGHT.Clock.TotalSeconds, FighterID = FIGHT.FightersList[0].IDDB, Point = pointsA, RoundID = FIGHT.RoundsList[FIGHT.CurrentRound - 1].IDDB });
                     break;
                 case "btn_Bminus":
@@ -241,7 +255,7 @@ namespace BrivaTec
                 case "btn_alt_Bplus5":
                     Int32.TryParse(button.Name.Replace("btn_Bplus", ""), out Int32 pointsB);
                     if (pointsB == 0) Int32.TryParse(button.Name.Replace("btn_alt_Bplus", ""), out pointsB);
-                    if (FIGHT.Bscore + pointsB < ScoreLimit) FIGHT.Bscore = FIGHT.Bscore + pointsB;
+                    if (FIGHT.Bscore + pointsB <= ScoreLimit) FIGHT.Bscore = FIGHT.Bscore + pointsB;
                     FIGHT.AddFightPoints(new FightPoints() { Clock = (int)FIGHT.Clock.TotalSeconds, FighterID = FIGHT.FightersList[1].IDDB, Point = pointsB, RoundID = FIGHT.RoundsList[FIGHT.CurrentRound - 1].IDDB });
                     break;
                 default:
@@ -416,15 +430,14 @@ namespace BrivaTec
         private void UpdateCautions()
         {
             // Opacity is restored and the caution storyboards are stopped so that a warning
-            // animation still playing does not leave the indicators faded. Stopping sbAcautions or
-            // sbBcautions here also cancels that animation before its Completed handler resets the
-            // warning.
+            // animation that has ended does not leave the indicators faded. One still playing for
+            // two warnings is left to run, so its Completed handler resets the warning.
             sb.ctn_A1.Opacity = 100;
             sb.ctn_A2.Opacity = 100;
             sb.ctn_B1.Opacity = 100;
             sb.ctn_B2.Opacity = 100;
-            sb.sbAcautions.Stop();
-            sb.sbBcautions.Stop();
+            if (FIGHT.Awarning != 2) sb.sbAcautions.Stop();
+            if (FIGHT.Bwarning != 2) sb.sbBcautions.Stop();
             switch (FIGHT.Acautions)
             {
                 case 0:
@@ -525,7 +538,9 @@ namespace BrivaTec
         {
             if (FIGHT.Awarning == 2)
             {
-                // The handler is attached each time two warnings are reached.
+                // The handler is detached first, so it stays attached once however often two
+                // warnings are reached.
+                sb.sbAcautions.Completed -= SbAwarnings_Completed;
                 sb.sbAcautions.Completed += SbAwarnings_Completed;
                 sb.sbAcautions.Begin();
                 // A second warning for A gives 1 point to B (FightersList[1]). The reverse applies
@@ -534,6 +549,7 @@ namespace BrivaTec
             }
             if (FIGHT.Bwarning == 2)
             {
+                sb.sbBcautions.Completed -= SbBwarnings_Completed;
                 sb.sbBcautions.Completed += SbBwarnings_Completed;
                 sb.sbBcautions.Begin();
                 FIGHT.AddFightPoints(new FightPoints() { Clock = (int)FIGHT.Clock.TotalSeconds, FighterID = FIGHT.FightersList[0].IDDB, Point = 1, RoundID = FIGHT.RoundsList[FIGHT.CurrentRound - 1].IDDB });

@@ -428,7 +428,10 @@ namespace BrivaTec
             var BbgC = new LinearGradientBrush(colorFB, colorFB_alt, 90);
             var BtxC = (Brush)bc.ConvertFromString(FIGHT.FightersList[1].TextColor);
             // Intro completion starts the blink, and the blink restarts itself while
-            // ChallengeAnimationContinue is true.
+            // ChallengeAnimationContinue is true. Both handlers are detached first, so each stays
+            // attached once however many challenges are requested.
+            sb.sbChallengeIN.Completed -= SbChallengeIN_Completed;
+            sb.sbChallengeBlink.Completed -= SbChallengeBlink_Completed;
             sb.sbChallengeIN.Completed += SbChallengeIN_Completed;
             sb.sbChallengeBlink.Completed += SbChallengeBlink_Completed;
 
@@ -473,7 +476,7 @@ namespace BrivaTec
         /// </summary>
         public void ChellengeFill()
         {
-            sb.sbChallengeBlink.Stop(this);
+            sb.sbChallengeBlink.Stop();
         }
 
         /// <summary>
@@ -497,6 +500,8 @@ namespace BrivaTec
             colorFB_alt.ScA = 0.5f;
             var BbgC = new LinearGradientBrush(colorFB, colorFB_alt, 90);
             var BtxC = (Brush)bc.ConvertFromString(FIGHT.FightersList[1].TextColor);
+            sb.sbChallengeIN.Completed -= SbChallengeIN_Completed;
+            sb.sbChallengeBlink.Completed -= SbChallengeBlink_Completed;
             sb.sbChallengeIN.Completed += SbChallengeIN_Completed;
             sb.sbChallengeBlink.Completed += SbChallengeBlink_Completed;
 

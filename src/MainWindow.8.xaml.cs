@@ -754,7 +754,7 @@ namespace BrivaTec
                         this.BreakMem = ts;
                         // The break shows the time left, BreakDuration setting minus elapsed break
                         // time.
-                        clock = (TimeSpan.FromSeconds(BrivaTec.Properties.Settings.Default.BreakDuration) - FIGHT.Break).ToString(@"ss\");
+                        clock = (TimeSpan.FromSeconds(BrivaTec.Properties.Settings.Default.BreakDuration) - FIGHT.Break).ToString(@"ss\.f");
                         this.tbx_clock.Text = clock;
                         this.tbx_alt_clock.Text = clock;
 

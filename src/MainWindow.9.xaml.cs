@@ -111,7 +111,9 @@ namespace BrivaTec
                         break;
                     case "tbx_fightNumber":
                     case "tbx_alt_fightNumber": 
-                        this.FIGHT.FightNumber = int.Parse(tb.Text);
+                        // Text that is not a whole number is ignored, and the old number stays.
+                        if (!int.TryParse(tb.Text, out int fightNumber)) break;
+                        this.FIGHT.FightNumber = fightNumber;
                         this.tbx_fightNumber.Text = tb.Text;
                         this.tbx_alt_fightNumber.Text = tb.Text;
                         this.sb.lbl_fightNumber.Content = tb.Text;
@@ -240,7 +242,9 @@ namespace BrivaTec
                                 {
                                     this.FIGHT.Break = timeSpan - c;
                                     this.BreakMem = timeSpan - c;
-                                    this.sb.lbl_clock.Content = tb.Text.Substring(0, tb.Text.Length - 2);
+                                    // The scoreboard shows the seconds left, which are the
+                                    // seconds typed.
+                                    this.sb.lbl_clock.Content = c.ToString(@"%s");
                                     tb.Focus(); tb.SelectAll();
                                     this.UdpSend("brk", ";corr", null);
                                 }

@@ -21,8 +21,8 @@ namespace BrivaTec
 
         private void btn_valid_Click(object sender, RoutedEventArgs e)
         {
-            // Any parse failure, such as an empty number box, skips the save but still closes the
-            // window, leaving the previous Settings.Default.Fight in place.
+            // Any parse failure, such as an empty number box, skips the save and is shown; the
+            // window stays open with the entries, and the previous Settings.Default.Fight stays.
             try
             {
                 Fight f = new Fight();
@@ -70,6 +70,8 @@ namespace BrivaTec
             catch (Exception ex)
             {
                 System.Diagnostics.Debug.WriteLine(ex.Message);
+                MessageBox.Show(ex.Message);
+                return;
             }
 
             Close();
@@ -93,8 +95,8 @@ namespace BrivaTec
 
         private void tbx_KeyDown(object sender, KeyEventArgs e)
         {
-            // Enter in any box submits the whole form, which then closes the window, so a
-            // half-filled form is saved as it stands.
+            // Enter in any box submits the whole form, which then closes the window when every
+            // number box holds a valid number.
             if (e.Key == Key.Return)
                 btn_valid_Click(this, null);
         }

@@ -14,7 +14,9 @@ namespace BrivaTec {
 		private void btn_valid_Click(object sender, RoutedEventArgs e) {
 			var M = Owner as MainWindow;
 
-			M.SetMatchInfos(int.Parse(tbx_fightNumber.Text), tbx_sport.Text, tbx_round.Text);
+			// An empty or overlong number keeps the window open, so it can be corrected.
+			if (!int.TryParse(tbx_fightNumber.Text, out int fightNumber)) return;
+			M.SetMatchInfos(fightNumber, tbx_sport.Text, tbx_round.Text);
 			Close();
 		}
 		#region UI behaviors

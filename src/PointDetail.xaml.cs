@@ -76,9 +76,10 @@ namespace BrivaTec
         {
             MainWindow wnd = Owner as MainWindow;
             FightPoints fp = new FightPoints();
-            // Int32.Parse throws on an empty or overlong box, since input is limited to digits but
-            // not to a length.
-            fp.Clock = Int32.Parse(tbx_time.Text);
+            // Input is limited to digits but not to a length, so an empty or overlong box keeps
+            // the window open and the point unchanged.
+            if (!Int32.TryParse(tbx_time.Text, out int clock)) return;
+            fp.Clock = clock;
             fp.FighterID = (string)cbx_fighter.SelectedValue;
             fp.RoundID = (string)cbx_round.SelectedValue;
             // ID and ORDER are copied from the original point so UpdateFightPoint can match it and

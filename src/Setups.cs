@@ -108,6 +108,7 @@ namespace BrivaTec
             instance.ScoreBoardShow = stp.ScoreBoardShow;
             instance.News        = stp.News;
             instance.AlternateUI = stp.AlternateUI;
+            instance.ChallengeBumper = stp.ChallengeBumper;
 
             instance.ClientID = stp.ClientID;
             instance.ClientSecret = stp.ClientSecret;

@@ -226,9 +226,9 @@ namespace BrivaTec
                                 f.SportEventWeightCategoryId = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].sportEventWeightCategoryId");
                                 f.SportId = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].sportId");
                                 f.Need2Refresh = (bool)webJsonResponseFights.SelectToken("fights[" + fight + "].needsRefresh");
-                                // An empty expectedStartDate leaves ExpectedStartTime at MinValue,
-                                // which FightTime shows as "-".
-                                if ((string)webJsonResponseFights.SelectToken("fights[" + fight + "].expectedStartDate") != "")
+                                // An empty, null or absent expectedStartDate leaves
+                                // ExpectedStartTime at MinValue, which FightTime shows as "-".
+                                if (!string.IsNullOrEmpty((string)webJsonResponseFights.SelectToken("fights[" + fight + "].expectedStartDate")))
                                 f.ExpectedStartTime = (DateTime)webJsonResponseFights.SelectToken("fights[" + fight + "].expectedStartDate");
 
                                 f.Branding = (string)webJsonResponse.SelectToken("events[" + evento + "].branding");
@@ -252,8 +252,9 @@ namespace BrivaTec
                                     f.Clock = TimeSpan.FromSeconds(f.RoundsList.Count() * f.RoundsList[0].Duration);
 
                                 f.Versus = "(" + f.FightersList[0].TeamAlternateName + ") " + f.FightersList[0].DisplayName + " vs (" + f.FightersList[1].TeamAlternateName + ") " + f.FightersList[1].DisplayName;
-                                // Bouts missing either fighter ID are dropped from the list.
-                                if(f.FightersList[0].IDDB!="" && f.FightersList[1].IDDB != "")
+                                // Bouts missing either fighter ID, empty or null, are dropped from
+                                // the list.
+                                if(!string.IsNullOrEmpty(f.FightersList[0].IDDB) && !string.IsNullOrEmpty(f.FightersList[1].IDDB))
                                 FightListArena.AddFight(f);
                             }
                         }
@@ -324,9 +325,10 @@ namespace BrivaTec
             }
             catch(Exception Ex)
             {
-                // Only errors that carry an inner exception, such as those wrapped by the task,
-                // are shown correctly here.
-                MessageBox.Show(Ex.InnerException.Message);
+                // An error wrapped by the task shows its inner exception; any other shows its own
+                // message. The grid is usable again either way.
+                MessageBox.Show((Ex.InnerException ?? Ex).Message);
+                dgMatches.IsEnabled = true;
             }
 
         }
