@@ -69,7 +69,7 @@ namespace BrivaTec
                 case "btn_challengeCanceled":
                     wnd.sb.lbl_challenge.Content = "CHALLENGE CANCELED";
                     wnd.UdpSend("ch" + Who, ";r;", null);
-                    wnd.ChellengeFill();
+                    wnd.StopChallengeBlink();
                     // The window closes after one second so the canceled text stays visible first;
                     // the timer stops on its first tick.
                     DispatcherTimer dt = new DispatcherTimer(DispatcherPriority.Background);

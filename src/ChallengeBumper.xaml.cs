@@ -26,17 +26,17 @@ namespace BrivaTec
         #region Buttons action
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-			var Owner = this.Owner as MainWindow;
+			var wnd = Owner as MainWindow;
 
             var btn = (Button)sender;
             switch (btn.Name)
             {
                 case "btn_Aauto":
-                    Owner.FIGHT.ChallengeA = true;
+                    wnd.FIGHT.ChallengeA = true;
                     
                     break;
                 case "btn_Bauto":
-                    Owner.FIGHT.ChallengeB = true;
+                    wnd.FIGHT.ChallengeB = true;
                     
 
 
@@ -46,9 +46,9 @@ namespace BrivaTec
 
         private void btn_resetChallenge_Click(object sender, RoutedEventArgs e)
         {
-			var Owner = this.Owner as MainWindow;
+			var wnd = Owner as MainWindow;
 
-			Owner.FIGHT.ChallengeRunning = false;
+			wnd.FIGHT.ChallengeRunning = false;
         }
         #endregion
     }

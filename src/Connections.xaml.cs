@@ -27,18 +27,18 @@ namespace BrivaTec {
 			cbx_matSetup.SelectedIndex = Properties.Settings.Default.MatSetup - 1;
 
 			int j = 0;
-			int selectedeIndex = -1;
+			int selectedIndex = -1;
 			foreach (var ni in NetworkInterface.GetAllNetworkInterfaces()) {
 				var ipProps = ni.GetIPProperties();
 				foreach (var add in ipProps.UnicastAddresses) {
 					if (add.Address.ToString().IndexOf(".") == -1) continue;
 					j++;
-					if (Properties.Settings.Default.IpBind == add.Address.ToString()) selectedeIndex = j - 1;
+					if (Properties.Settings.Default.IpBind == add.Address.ToString()) selectedIndex = j - 1;
 					cbx_iNetSetup.Items.Add($"{ni.Name} {{\x02{add.Address.ToString()}\x03}}");
 				}
 			}
-			if (selectedeIndex >= 0)
-				cbx_iNetSetup.SelectedIndex = selectedeIndex;
+			if (selectedIndex >= 0)
+				cbx_iNetSetup.SelectedIndex = selectedIndex;
 
 			tbx_url.Focus();
 		}

@@ -106,24 +106,24 @@ namespace BrivaTec
             StreamSvgConverter converter = new StreamSvgConverter(new SharpVectors.Renderers.Wpf.WpfDrawingSettings());
             reader.SaveXaml = false;
             reader.SaveZaml = false;
-            DrawingGroup drawingGroupA = null;
+            DrawingGroup drawingGroup = null;
             switch (side)
             {
                 // An empty team code skips the flag. Otherwise the file name is the lower-cased
                 // code, e.g. "ABC" reads "Images/Flags/abc.svg".
-                case 1: if (FIGHT.FightersList[0].TeamAlternateName != "") { drawingGroupA = reader.Read("Images/Flags/" + FIGHT.FightersList[0].TeamAlternateName.ToLower() + ".svg"); } break;
-                case 2: if (FIGHT.FightersList[1].TeamAlternateName != "") { drawingGroupA = reader.Read("Images/Flags/" + FIGHT.FightersList[1].TeamAlternateName.ToLower() + ".svg"); } break;
+                case 1: if (FIGHT.FightersList[0].TeamAlternateName != "") { drawingGroup = reader.Read("Images/Flags/" + FIGHT.FightersList[0].TeamAlternateName.ToLower() + ".svg"); } break;
+                case 2: if (FIGHT.FightersList[1].TeamAlternateName != "") { drawingGroup = reader.Read("Images/Flags/" + FIGHT.FightersList[1].TeamAlternateName.ToLower() + ".svg"); } break;
             }
             // A null drawing leaves the flag area blank.
-            if (drawingGroupA != null)
+            if (drawingGroup != null)
             {
                 switch (side)
                 {
                     case 1:
-                        svg_em_Ateam.RenderDiagrams(drawingGroupA as DrawingGroup);
+                        svg_em_Ateam.RenderDiagrams(drawingGroup as DrawingGroup);
                         break;
                     case 2:
-                        svg_em_Bteam.RenderDiagrams(drawingGroupA as DrawingGroup);
+                        svg_em_Bteam.RenderDiagrams(drawingGroup as DrawingGroup);
                         break;
                 }
             }

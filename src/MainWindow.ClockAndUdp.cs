@@ -796,7 +796,7 @@ namespace BrivaTec {
         }
         if (type != null) {
           if (@type == "cr1" || @type == "cr2")
-            System.Windows.Application.Current.Dispatcher.BeginInvoke ((System.Action) (() => UDPResquest (type)));
+            System.Windows.Application.Current.Dispatcher.BeginInvoke ((System.Action) (() => UdpRequest (type)));
           else if (@type == "act")
             System.Windows.Application.Current.Dispatcher.BeginInvoke ((System.Action) (() => ActivityBumper ()));
           else System.Windows.Application.Current.Dispatcher.BeginInvoke ((System.Action) (() => UdpSend (type, message, new System.Net.IPEndPoint (senderAddress, port))));

@@ -26,7 +26,7 @@ namespace BrivaTec
         /// Only Return commits an edit. Each main box and its "alt" twin share one case and copy
         /// the text into each other, so both layouts always show the same value.
         /// </summary>
-        private void tbx_PreviewKeyDown(object sender, KeyEventArgs e)
+        private void tbx_KeyDown(object sender, KeyEventArgs e)
         {
             TextBox tb = (TextBox)sender;
             if (e.Key == Key.Return)
@@ -530,10 +530,10 @@ namespace BrivaTec
 
         #endregion
 
-        private void elp_ctn_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void rct_ctn_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            Rectangle elp = (Rectangle)sender;
-            switch (elp.Name)
+            Rectangle rct = (Rectangle)sender;
+            switch (rct.Name)
             {
                 case "rct_alt_Actn":
                     // Cautions cycle 0, 1, 2, 3 and then wrap back to 0.
@@ -652,8 +652,8 @@ namespace BrivaTec
 
         private void rct_wng_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            Rectangle elp = (Rectangle)sender;
-            switch (elp.Name)
+            Rectangle rct = (Rectangle)sender;
+            switch (rct.Name)
             {
                 case "rct_alt_Awng":
                     // Warnings only increase here. There is no upper limit and no wrap.

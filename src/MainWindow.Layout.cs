@@ -470,12 +470,12 @@ namespace BrivaTec
             elp_alt_Actn2 = NewElement<Ellipse>(alt);
             elp_alt_Actn3 = NewElement<Ellipse>(alt);
             grd_alt_Actn = NewElement<Grid>(alt);
-            rct_alt_Actn = NewClickableRectangle(alt, elp_ctn_MouseLeftButtonDown);
+            rct_alt_Actn = NewClickableRectangle(alt, rct_ctn_MouseLeftButtonDown);
             elp_alt_Bctn1 = NewElement<Ellipse>(alt);
             elp_alt_Bctn2 = NewElement<Ellipse>(alt);
             elp_alt_Bctn3 = NewElement<Ellipse>(alt);
             grd_alt_Bctn = NewElement<Grid>(alt);
-            rct_alt_Bctn = NewClickableRectangle(alt, elp_ctn_MouseLeftButtonDown);
+            rct_alt_Bctn = NewClickableRectangle(alt, rct_ctn_MouseLeftButtonDown);
             btn_alt_Achallenge = NewButton(alt, btn_challenge_Click);
             elp_alt_AbumpersActivity = NewElement<Ellipse>(alt);
             grd_alt_ChallengeArqst = NewElement<Grid>(alt);
@@ -650,10 +650,9 @@ namespace BrivaTec
             var textBox = NewElement<TextBox>(parent);
             if (followsText)
                 textBox.TextChanged += tbx_TextChanged;
-            // This is attached to the bubbling KeyDown event, not PreviewKeyDown, despite the
-            // handler's name. A control inside the box that handles the key first stops it from
-            // arriving here.
-            textBox.KeyDown += tbx_PreviewKeyDown;
+            // This is attached to the bubbling KeyDown event, not PreviewKeyDown. A control inside
+            // the box that handles the key first stops it from arriving here.
+            textBox.KeyDown += tbx_KeyDown;
             // Every text box built here, in both layouts, gets the same key and mouse handlers.
             // Any box created another way would miss them.
             textBox.PreviewMouseDown += tbx_PreviewMouseDown;

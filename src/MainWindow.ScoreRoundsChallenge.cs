@@ -89,13 +89,13 @@ namespace BrivaTec
             FIGHT.Bscore = 0;
             // This ends up holding the fighter of the last scoring point in ORDER (1 for A, 2 for
             // B, 0 if nobody has scored). It is the final tie-break when everything else is equal.
-            var AwinningRound = 0;
+            var lastScorer = 0;
 
             stp_points.Children.Clear();
             stp_alt_points.Children.Clear();
 
             // The points are sorted by ORDER so the buttons appear in scoring order and
-            // AwinningRound ends on the latest scorer.
+            // lastScorer ends on the latest scorer.
             foreach (FightPoints fp in FIGHT.FightPointsList.OrderBy(f => f.ORDER))
             {
                 Viewbox vbx = new Viewbox();
@@ -113,20 +113,20 @@ namespace BrivaTec
                 buttonPoints.Click += new RoutedEventHandler(btn_Points_Click);
                 buttonPoints.MouseRightButtonDown += btn_Points_MouseRightButtonDown;
                 // A point whose FighterID matches neither fighter still gets a button, but it adds
-                // to neither total and does not change AwinningRound.
+                // to neither total and does not change lastScorer.
                 if (fp.FighterID == FIGHT.FightersList[0].IDDB)
                 {
                     buttonPoints.Foreground = txcA;
                     buttonPoints.Background = bgA;
                     FIGHT.Ascore += fp.Point;
-                    AwinningRound = 1;
+                    lastScorer = 1;
                 }
                 else if (fp.FighterID == FIGHT.FightersList[1].IDDB)
                 {
                     buttonPoints.Foreground = txcB;
                     buttonPoints.Background = bgB;
                     FIGHT.Bscore += fp.Point;
-                    AwinningRound = 2;
+                    lastScorer = 2;
                 }
 
                 vbx.Child = buttonPoints;
@@ -202,7 +202,7 @@ namespace BrivaTec
                 }
                 // If every count and the cautions are equal, the fighter who scored last gets the
                 // advantage.
-                if (FIGHT.Avantage == 0) FIGHT.Avantage = AwinningRound;
+                if (FIGHT.Avantage == 0) FIGHT.Avantage = lastScorer;
                 // All markers are hidden first, so only the winner's marker is shown afterwards.
                 // If the advantage is still 0, none is shown.
                 grd_Aavantage.Visibility = Visibility.Hidden;
@@ -474,7 +474,7 @@ namespace BrivaTec
         /// <summary>
         /// Stops the blinking banner without running the out-animation.
         /// </summary>
-        public void ChellengeFill()
+        public void StopChallengeBlink()
         {
             sb.sbChallengeBlink.Stop();
         }

@@ -18,7 +18,7 @@ namespace BrivaTec
     /// </summary>
     public partial class MainWindow : Window
     {
-        private void UDPResquest(string type)
+        private void UdpRequest(string type)
         {
             // Every request is appended to bumpLog.txt before it is handled. A log that cannot be
             // opened is skipped, so the request is still processed.
@@ -51,14 +51,14 @@ namespace BrivaTec
                             cb.elp_B.Fill = new SolidColorBrush(Colors.Blue);
                             if (sb != null && cb.cbx_show.IsChecked.Value) sb.grd_ChallengeB.Visibility = Visibility.Visible;
                         }
-                        DispatcherTimer defibrillator = new DispatcherTimer(DispatcherPriority.Background);
-                        defibrillator.Interval = TimeSpan.FromSeconds(10);
-                        defibrillator.IsEnabled = true; //starts the timer
+                        DispatcherTimer clearTimer = new DispatcherTimer(DispatcherPriority.Background);
+                        clearTimer.Interval = TimeSpan.FromSeconds(10);
+                        clearTimer.IsEnabled = true; //starts the timer
                         // When the timer ticks once, both sides are cleared, not only the side
                         // that made the request.
-                        defibrillator.Tick += new EventHandler((s, e) =>
+                        clearTimer.Tick += new EventHandler((s, e) =>
                         {
-                            defibrillator.Stop();
+                            clearTimer.Stop();
                             cb.elp_A.Fill = new SolidColorBrush(Colors.White);
                             sb.grd_ChallengeA.Visibility = Visibility.Hidden;
                             cb.elp_B.Fill = new SolidColorBrush(Colors.White);
@@ -105,24 +105,24 @@ namespace BrivaTec
 
                         BrushConverter bc = new BrushConverter();
                         Color colorA = (Color)ColorConverter.ConvertFromString(FIGHT.FightersList[0].Color);
-                        Color caseA = (Color)ColorConverter.ConvertFromString(FIGHT.FightersList[0].Color);
+                        Color fadedA = (Color)ColorConverter.ConvertFromString(FIGHT.FightersList[0].Color);
 
                         // Both colours come from the same fighter colour, with ScA set to 1.0 and
                         // 0.5. The 90 degree gradient below therefore fades vertically from opaque
                         // to half transparent.
                         colorA.ScA = 1.0f;
-                        caseA.ScA = 0.5f;
+                        fadedA.ScA = 0.5f;
 
-                        LinearGradientBrush backgroundChallengeA = new LinearGradientBrush(colorA, caseA, 90);
+                        LinearGradientBrush backgroundChallengeA = new LinearGradientBrush(colorA, fadedA, 90);
                         Brush foregroundChallengeA = (Brush)bc.ConvertFromString(FIGHT.FightersList[0].TextColor);
 
                         Color colorB = (Color)ColorConverter.ConvertFromString(FIGHT.FightersList[1].Color);
-                        Color caseB1 = (Color)ColorConverter.ConvertFromString(FIGHT.FightersList[1].Color);
+                        Color fadedB = (Color)ColorConverter.ConvertFromString(FIGHT.FightersList[1].Color);
 
                         colorB.ScA = 1.0f;
-                        caseB1.ScA = 0.5f;
+                        fadedB.ScA = 0.5f;
 
-                        LinearGradientBrush backgroundChallengeB = new LinearGradientBrush(colorB, caseB1, 90);
+                        LinearGradientBrush backgroundChallengeB = new LinearGradientBrush(colorB, fadedB, 90);
                         Brush foregroundChallengeB = (Brush)bc.ConvertFromString(FIGHT.FightersList[1].TextColor);
 
                         // These handlers are detached first, so each stays attached once however

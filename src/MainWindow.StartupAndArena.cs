@@ -96,10 +96,10 @@ namespace BrivaTec {
                 SharpVectors.Converters.FileSvgReader sharpVectorsReader = new SharpVectors.Converters.FileSvgReader(new SharpVectors.Renderers.Wpf.WpfDrawingSettings() );
                 sharpVectorsReader.SaveXaml = false;
                 sharpVectorsReader.SaveZaml = false;
-                DrawingGroup Image = sharpVectorsReader.Read("Images/garrorixLogo.svg");
+                DrawingGroup logo = sharpVectorsReader.Read("Images/garrorixLogo.svg");
                 // The logo is drawn only if the SVG could be read.
-                if (Image != null) {
-                    sb.svg_fullScreenLogo.RenderDiagrams(Image);
+                if (logo != null) {
+                    sb.svg_fullScreenLogo.RenderDiagrams(logo);
                 }
 
             } catch (Exception ex) {

@@ -137,9 +137,9 @@ namespace BrivaTec
             var response = (HttpWebResponse)request.GetResponse();
 
             var streamReader = new StreamReader(response.GetResponseStream());
-            var reults = streamReader.ReadToEnd();
+            var results = streamReader.ReadToEnd();
 
-            var obj = Newtonsoft.Json.Linq.JObject.Parse(reults);
+            var obj = Newtonsoft.Json.Linq.JObject.Parse(results);
             var access_token = (string)obj.SelectToken("access_token");
 
 
@@ -149,9 +149,9 @@ namespace BrivaTec
             request2.Headers.Add("Authorization", "Bearer " + access_token);
             var response2 = (HttpWebResponse)request2.GetResponse();
             var streamReader2 = new StreamReader(response2.GetResponseStream());
-            var reults2 = streamReader2.ReadToEnd();
+            var results2 = streamReader2.ReadToEnd();
 
-            var obj2 = Newtonsoft.Json.Linq.JObject.Parse(reults2);
+            var obj2 = Newtonsoft.Json.Linq.JObject.Parse(results2);
             var access_token2 = (string)obj2.SelectToken("access_token");
         }
 

@@ -67,80 +67,80 @@ namespace BrivaTec
                 var webStreamReader = new StreamReader(webResponse.GetResponseStream());
                 var webJsonResponse = JObject.Parse(webStreamReader.ReadToEnd());
 
-                int evento = 0;
-                for (evento = 0; evento < ((JToken)webJsonResponse).SelectToken("events").Count(); evento++)
+                int iCompetition = 0;
+                for (iCompetition = 0; iCompetition < ((JToken)webJsonResponse).SelectToken("events").Count(); iCompetition++)
                 {
-                    int matidx = 99;
-                    for (matidx = 0; matidx < ((JToken)webJsonResponse).SelectToken("events[" + evento + "].mats").Count(); matidx++)
+                    int iMat = 99;
+                    for (iMat = 0; iMat < ((JToken)webJsonResponse).SelectToken("events[" + iCompetition + "].mats").Count(); iMat++)
                     {
-                        string matIndex = null;
-                        int Imat = 0;
-                        // Selected index + 1 maps to 1=A … 4=D, 5=Any. For a single mat, matIndex
+                        string matID = null;
+                        int matNumber = 0;
+                        // Selected index + 1 maps to 1=A … 4=D, 5=Any. For a single mat, matID
                         // is set only when the mat name matches, so other mats are skipped.
                         switch (cbx_mat.SelectedIndex+1)
                         {
                             //1=A;2=B;3=C;4=D;5=Any
                             case 1:
-                                if ((string)webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].name") == "A") 
-                                    matIndex = (string)webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].id");
+                                if ((string)webJsonResponse.SelectToken("events[" + iCompetition + "].mats[" + iMat + "].name") == "A") 
+                                    matID = (string)webJsonResponse.SelectToken("events[" + iCompetition + "].mats[" + iMat + "].id");
                                 System.Diagnostics.Debug.WriteLine("Mat Ident -> A");
-                                Imat = 1;
+                                matNumber = 1;
                                 break;
                             case 2:
-                                if ((string)webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].name") == "B")
-                                    matIndex = (string)webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].id");
+                                if ((string)webJsonResponse.SelectToken("events[" + iCompetition + "].mats[" + iMat + "].name") == "B")
+                                    matID = (string)webJsonResponse.SelectToken("events[" + iCompetition + "].mats[" + iMat + "].id");
                                 System.Diagnostics.Debug.WriteLine("Mat Ident -> B");
-                                Imat = 2;
+                                matNumber = 2;
                                 break;
                             case 3:
-                                if ((string)webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].name") == "C")
-                                    matIndex = (string)webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].id");
+                                if ((string)webJsonResponse.SelectToken("events[" + iCompetition + "].mats[" + iMat + "].name") == "C")
+                                    matID = (string)webJsonResponse.SelectToken("events[" + iCompetition + "].mats[" + iMat + "].id");
                                 System.Diagnostics.Debug.WriteLine("Mat Ident -> C");
-                                Imat = 3;
+                                matNumber = 3;
                                 break;
                             case 4:
-                                if ((string)webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].name") == "D")
-                                    matIndex = (string)webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].id");
+                                if ((string)webJsonResponse.SelectToken("events[" + iCompetition + "].mats[" + iMat + "].name") == "D")
+                                    matID = (string)webJsonResponse.SelectToken("events[" + iCompetition + "].mats[" + iMat + "].id");
                                 System.Diagnostics.Debug.WriteLine("Mat Ident -> D");
-                                Imat = 4;
+                                matNumber = 4;
                                 break;
                             default:
-                                matIndex = (string)webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].id");
-                                Imat = 5;
+                                matID = (string)webJsonResponse.SelectToken("events[" + iCompetition + "].mats[" + iMat + "].id");
+                                matNumber = 5;
                                 break;
                         }
-                        // "Any" is the last item. Every mat is taken, and Imat is derived from the
+                        // "Any" is the last item. Every mat is taken, and matNumber is derived from the
                         // name; 99 marks a mat outside A–D.
                         if (cbx_mat.SelectedIndex == cbx_mat.Items.Count-1)
                         {
-                            matIndex = (string)webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].id");
-                            switch((string) webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].name") )
+                            matID = (string)webJsonResponse.SelectToken("events[" + iCompetition + "].mats[" + iMat + "].id");
+                            switch((string) webJsonResponse.SelectToken("events[" + iCompetition + "].mats[" + iMat + "].name") )
                             {
                                 case "A":
-                                    Imat = 1;
+                                    matNumber = 1;
                                     break;
                                 case "B":
-                                    Imat = 2;
+                                    matNumber = 2;
                                     break;
                                 case "C":
-                                    Imat = 3;
+                                    matNumber = 3;
                                     break;
                                 case "D":
-                                    Imat = 4;
+                                    matNumber = 4;
                                     break;
                                 default:
-                                    Imat = 99;
+                                    matNumber = 99;
                                     break;
                             }
                         }
 
                         // Null means this mat does not match the filter, so no request for its
                         // bouts is sent.
-                        if (matIndex != null)
+                        if (matID != null)
                         {
                             WebRequest webRequestFights;
 
-                            webRequestFights = WebRequest.Create(Setups.Instance.ArenaURL+"/api/json/scoreboard/fight/open/" + matIndex);
+                            webRequestFights = WebRequest.Create(Setups.Instance.ArenaURL+"/api/json/scoreboard/fight/open/" + matID);
                             ((HttpWebRequest)webRequestFights).ContentType = "application/json; charset=utf-8";
                             webRequestFights.Headers.Add("Authorization", "Bearer " + Setups.Instance.GetToken());
                             
@@ -149,99 +149,99 @@ namespace BrivaTec
 
                             var webStreamReaderFights = new StreamReader(webResponseFights.GetResponseStream());
                             var webJsonResponseFights = JObject.Parse(webStreamReaderFights.ReadToEnd());
-                            int fight = 99;
+                            int iFight = 99;
 
-                            for (fight = 0; fight < ((JToken)webJsonResponseFights).SelectToken("fights").Count(); fight++)
+                            for (iFight = 0; iFight < ((JToken)webJsonResponseFights).SelectToken("fights").Count(); iFight++)
                             {
 
                                 Fight f = new Fight();
                                 // Exactly two fighters, 1 and 2, matching the server's
                                 // fighter1/fighter2 and team1/team2 fields. Colours come from the
                                 // event, not the bout.
-                                for (int f1 = 1; f1 < 3; f1++)
+                                for (int i = 1; i < 3; i++)
                                 {
 
                                     Fighters fg = new Fighters();
-                                    fg.ID = f1;
-                                    fg.IDDB = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].fighter" + f1 + "Id");
-                                    fg.DisplayName = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].fighter" + f1 + "DisplayName");
-                                    fg.TeamAlternateName = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].team" + f1 + "AlternateName");
-                                    fg.TeamUrl = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].team" + f1 + "CountryFlag");
-                                    fg.Color = (string)webJsonResponse.SelectToken("events[" + evento + "].athlete" + f1 + "Color");
-                                    fg.TextColor = (string)webJsonResponse.SelectToken("events[" + evento + "].athlete" + f1 + "TextColor");
+                                    fg.ID = i;
+                                    fg.IDDB = (string)webJsonResponseFights.SelectToken("fights[" + iFight + "].fighter" + i + "Id");
+                                    fg.DisplayName = (string)webJsonResponseFights.SelectToken("fights[" + iFight + "].fighter" + i + "DisplayName");
+                                    fg.TeamAlternateName = (string)webJsonResponseFights.SelectToken("fights[" + iFight + "].team" + i + "AlternateName");
+                                    fg.TeamUrl = (string)webJsonResponseFights.SelectToken("fights[" + iFight + "].team" + i + "CountryFlag");
+                                    fg.Color = (string)webJsonResponse.SelectToken("events[" + iCompetition + "].athlete" + i + "Color");
+                                    fg.TextColor = (string)webJsonResponse.SelectToken("events[" + iCompetition + "].athlete" + i + "TextColor");
                                     f.AddFighters(fg);
 
                                 }
 
                                 // Always two rounds, both using the bout's single roundDuration
                                 // value.
-                                for (int f2 = 1; f2 < 3; f2++)
+                                for (int i = 1; i < 3; i++)
                                 {
 
                                     Rounds rd = new Rounds();
-                                    rd.ID = f2;
-                                    rd.Duration = Convert.ToInt32(webJsonResponseFights.SelectToken("fights[" + fight + "].roundDuration").ToString());
-                                    rd.IDDB = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].round" + f2 + "Id");
+                                    rd.ID = i;
+                                    rd.Duration = Convert.ToInt32(webJsonResponseFights.SelectToken("fights[" + iFight + "].roundDuration").ToString());
+                                    rd.IDDB = (string)webJsonResponseFights.SelectToken("fights[" + iFight + "].round" + i + "Id");
                                     f.AddRounds(rd);
 
                                 }
-                                for (int f3 = 0; f3 < ((JToken)webJsonResponseFights).SelectToken("fights[" + fight + "].fightReferees").Count(); f3++)
+                                for (int i = 0; i < ((JToken)webJsonResponseFights).SelectToken("fights[" + iFight + "].fightReferees").Count(); i++)
                                 {
 
                                     Referees r = new Referees();
-                                    r.IDDB = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].fightReferees[" + f3 + "].id");
-                                    r.Name = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].fightReferees[" + f3 + "].refereeDisplayName");
-                                    r.Number = int.Parse(webJsonResponseFights.SelectToken("fights[" + fight + "].fightReferees[" + f3 + "].refereeNumber").ToString());
-                                    r.Role = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].fightReferees[" + f3 + "].refereeRole");
+                                    r.IDDB = (string)webJsonResponseFights.SelectToken("fights[" + iFight + "].fightReferees[" + i + "].id");
+                                    r.Name = (string)webJsonResponseFights.SelectToken("fights[" + iFight + "].fightReferees[" + i + "].refereeDisplayName");
+                                    r.Number = int.Parse(webJsonResponseFights.SelectToken("fights[" + iFight + "].fightReferees[" + i + "].refereeNumber").ToString());
+                                    r.Role = (string)webJsonResponseFights.SelectToken("fights[" + iFight + "].fightReferees[" + i + "].refereeRole");
                                     f.AddReferee(r);
 
 
                                 }
 
-                                for (int f4 = 0; f4 < ((JToken)webJsonResponseFights).SelectToken("fights[" + fight + "].victoryTypes").Count(); f4++)
+                                for (int i = 0; i < ((JToken)webJsonResponseFights).SelectToken("fights[" + iFight + "].victoryTypes").Count(); i++)
                                 {
 
                                     RankingPoints r = new RankingPoints();
-                                    r.ID = int.Parse(webJsonResponseFights.SelectToken("fights[" + fight + "].victoryTypes[" + f4 + "].id").ToString());
-                                    r.AlternateName = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].victoryTypes[" + f4 + "].alternateName");
-                                    r.Name = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].victoryTypes[" + f4 + "].name");
-                                    r.Winner = int.Parse(webJsonResponseFights.SelectToken("fights[" + fight + "].victoryTypes[" + f4 + "].winner").ToString());
-                                    r.Loser = int.Parse(webJsonResponseFights.SelectToken("fights[" + fight + "].victoryTypes[" + f4 + "].loser").ToString());
+                                    r.ID = int.Parse(webJsonResponseFights.SelectToken("fights[" + iFight + "].victoryTypes[" + i + "].id").ToString());
+                                    r.AlternateName = (string)webJsonResponseFights.SelectToken("fights[" + iFight + "].victoryTypes[" + i + "].alternateName");
+                                    r.Name = (string)webJsonResponseFights.SelectToken("fights[" + iFight + "].victoryTypes[" + i + "].name");
+                                    r.Winner = int.Parse(webJsonResponseFights.SelectToken("fights[" + iFight + "].victoryTypes[" + i + "].winner").ToString());
+                                    r.Loser = int.Parse(webJsonResponseFights.SelectToken("fights[" + iFight + "].victoryTypes[" + i + "].loser").ToString());
                                     f.AddRankingPoints(r);
 
                                 }
 
 
-                                f.AgeGroupName = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].audienceName");
-                                f.CompetID = (string)webJsonResponse.SelectToken("events[" + evento + "].id"); // CompetitionID
-                                f.CompetitionName = (string)webJsonResponse.SelectToken("events[" + evento + "].name");
-                                f.FightNumber = Convert.ToInt32(webJsonResponseFights.SelectToken("fights[" + fight + "].fightNumber").ToString());
-                                f.IDDB = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].id");
-                                f.Mat = Imat;
-                                f.MatIDDB = matIndex;
-                                f.MatName = (string)webJsonResponse.SelectToken("events[" + evento + "].mats[" + matidx + "].name");
-                                f.Round = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].round");
-                                f.ScoreBoardType = (string)webJsonResponse.SelectToken("events[" + evento + "].scoreboardType");
-                                f.Sport = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].weightCategoryShortName");
-                                f.SportEventWeightCategoryId = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].sportEventWeightCategoryId");
-                                f.SportId = (string)webJsonResponseFights.SelectToken("fights[" + fight + "].sportId");
-                                f.Need2Refresh = (bool)webJsonResponseFights.SelectToken("fights[" + fight + "].needsRefresh");
+                                f.AgeGroupName = (string)webJsonResponseFights.SelectToken("fights[" + iFight + "].audienceName");
+                                f.CompetID = (string)webJsonResponse.SelectToken("events[" + iCompetition + "].id"); // CompetitionID
+                                f.CompetitionName = (string)webJsonResponse.SelectToken("events[" + iCompetition + "].name");
+                                f.FightNumber = Convert.ToInt32(webJsonResponseFights.SelectToken("fights[" + iFight + "].fightNumber").ToString());
+                                f.IDDB = (string)webJsonResponseFights.SelectToken("fights[" + iFight + "].id");
+                                f.Mat = matNumber;
+                                f.MatIDDB = matID;
+                                f.MatName = (string)webJsonResponse.SelectToken("events[" + iCompetition + "].mats[" + iMat + "].name");
+                                f.Round = (string)webJsonResponseFights.SelectToken("fights[" + iFight + "].round");
+                                f.ScoreBoardType = (string)webJsonResponse.SelectToken("events[" + iCompetition + "].scoreboardType");
+                                f.Sport = (string)webJsonResponseFights.SelectToken("fights[" + iFight + "].weightCategoryShortName");
+                                f.SportEventWeightCategoryId = (string)webJsonResponseFights.SelectToken("fights[" + iFight + "].sportEventWeightCategoryId");
+                                f.SportId = (string)webJsonResponseFights.SelectToken("fights[" + iFight + "].sportId");
+                                f.Need2Refresh = (bool)webJsonResponseFights.SelectToken("fights[" + iFight + "].needsRefresh");
                                 // An empty, null or absent expectedStartDate leaves
                                 // ExpectedStartTime at MinValue, which FightTime shows as "-".
-                                if (!string.IsNullOrEmpty((string)webJsonResponseFights.SelectToken("fights[" + fight + "].expectedStartDate")))
-                                f.ExpectedStartTime = (DateTime)webJsonResponseFights.SelectToken("fights[" + fight + "].expectedStartDate");
+                                if (!string.IsNullOrEmpty((string)webJsonResponseFights.SelectToken("fights[" + iFight + "].expectedStartDate")))
+                                f.ExpectedStartTime = (DateTime)webJsonResponseFights.SelectToken("fights[" + iFight + "].expectedStartDate");
 
-                                f.Branding = (string)webJsonResponse.SelectToken("events[" + evento + "].branding");
+                                f.Branding = (string)webJsonResponse.SelectToken("events[" + iCompetition + "].branding");
 
-                                f.IsIndividual = (bool)webJsonResponse.SelectToken("events[" + evento + "].isIndividualEvent");
-                                f.isTeam = (bool)webJsonResponse.SelectToken("events[" + evento + "].isTeamEvent");
-                                f.InjuryTimeDuration = Convert.ToInt32(webJsonResponseFights.SelectToken("fights[" + fight + "].injuryTime").ToString());
+                                f.IsIndividual = (bool)webJsonResponse.SelectToken("events[" + iCompetition + "].isIndividualEvent");
+                                f.isTeam = (bool)webJsonResponse.SelectToken("events[" + iCompetition + "].isTeamEvent");
+                                f.InjuryTimeDuration = Convert.ToInt32(webJsonResponseFights.SelectToken("fights[" + iFight + "].injuryTime").ToString());
                                 // Activity and break lengths are fixed at 30 here rather than read
                                 // from the server.
                                 f.ActivityTimeDuration = 30;
-                                f.ActivityTime = (bool)webJsonResponseFights.SelectToken("fights[" + fight + "].activityTime");
-                                f.Warnings = (bool)webJsonResponseFights.SelectToken("fights[" + fight + "].warnings");
-                                f.Cautions = (bool)webJsonResponseFights.SelectToken("fights[" + fight + "].cautions");
+                                f.ActivityTime = (bool)webJsonResponseFights.SelectToken("fights[" + iFight + "].activityTime");
+                                f.Warnings = (bool)webJsonResponseFights.SelectToken("fights[" + iFight + "].warnings");
+                                f.Cautions = (bool)webJsonResponseFights.SelectToken("fights[" + iFight + "].cautions");
                                 f.BreakDuration = 30;
                                 f.CountDown = true;
 

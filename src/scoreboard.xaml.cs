@@ -67,7 +67,7 @@ namespace BrivaTec {
 
     private void Window_MouseDoubleClick(object sender, MouseButtonEventArgs e) {
       if (e.ChangedButton == MouseButton.Left)
-        // メニューの[最大化]ボタンと同じ動き
+        // The same as the window's Maximize button
         if (this.WindowState == WindowState.Maximized)
           this.WindowState = WindowState.Normal;
         else this.WindowState = WindowState.Maximized;
