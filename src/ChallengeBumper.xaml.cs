@@ -13,8 +13,6 @@ namespace BrivaTec
         public ChallengeBumper()
         {
             InitializeComponent();
-
-			var M = Owner as MainWindow;
         }
 
         #region events

@@ -33,11 +33,10 @@ namespace BrivaTec {
 			M.FIGHT.RoundsList[0].Duration = round;
 			M.FIGHT.RoundsList[1].Duration = round;
 			M.FIGHT.CountDown = (bool)cbx_countDown.IsChecked;
-			M.FIGHT.LogoFormatExtension = (string)tbx_format.Text;
+			M.FIGHT.LogoFormatExtension = tbx_format.Text;
 			Close();
 		}
 		private void tbx_GotFocus(object sender, RoutedEventArgs e) {
-			var tb = (TextBox)sender;
 		}
 		#endregion
 

@@ -103,7 +103,6 @@ namespace BrivaTec
         {
             // SharpVectors load
             FileSvgReader reader = new FileSvgReader(new SharpVectors.Renderers.Wpf.WpfDrawingSettings());
-            StreamSvgConverter converter = new StreamSvgConverter(new SharpVectors.Renderers.Wpf.WpfDrawingSettings());
             reader.SaveXaml = false;
             reader.SaveZaml = false;
             DrawingGroup drawingGroup = null;
@@ -120,10 +119,10 @@ namespace BrivaTec
                 switch (side)
                 {
                     case 1:
-                        svg_em_Ateam.RenderDiagrams(drawingGroup as DrawingGroup);
+                        svg_em_Ateam.RenderDiagrams(drawingGroup);
                         break;
                     case 2:
-                        svg_em_Bteam.RenderDiagrams(drawingGroup as DrawingGroup);
+                        svg_em_Bteam.RenderDiagrams(drawingGroup);
                         break;
                 }
             }
@@ -159,7 +158,6 @@ namespace BrivaTec
         {
             MainWindow mw = (this.Owner as MainWindow);
             bool endOfmatchValidated = false;
-            bool isTeam = FIGHT.isTeam;
             int nextFight = -1;
             // If Nobody selected exit from the function
             if (Victory < 0)
@@ -212,12 +210,9 @@ namespace BrivaTec
                     FIGHT.VictoryID = Victory - 1;
                     FIGHT.VictoryIDclear = VictoryClear;
                     // Get display classification Name
-                    string classification = null;
-                    RankingPoints RPL = new RankingPoints();
                     // VictoryClear must equal some AlternateName in the list, otherwise indexing
                     // [0] throws.
-                    RPL.RankingPointList = FIGHT.RankingPointsList.Where(f => f.AlternateName == VictoryClear).ToList();
-                    classification = RPL.RankingPointList[0].AlternateName;
+                    string classification = FIGHT.RankingPointsList.Where(f => f.AlternateName == VictoryClear).ToList()[0].AlternateName;
                     // Each space becomes a line break for the winner display, e.g. "AB CD" shows
                     // on two lines.
                     classification = classification.Replace(" ", "\r\n");
@@ -269,7 +264,6 @@ namespace BrivaTec
         {
             // Needed for Header & Button Object in components
             var brushConverter = new BrushConverter();
-            Brush winnerColor = (Brush)brushConverter.ConvertFromString("#ffffff");
             MainWindow mw = (this.Owner as MainWindow);
             ToggleButton item = (ToggleButton)sender;
             // Find Button winner (Left or Right)
@@ -279,14 +273,12 @@ namespace BrivaTec
                     // The winner's colour is kept in WinColor, and the other side is unchecked and
                     // cleared so only one side stays selected.
                     WinColor = (Brush)brushConverter.ConvertFromString(FIGHT.FightersList[0].Color);
-                    winnerColor = (Brush)brushConverter.ConvertFromString(FIGHT.FightersList[0].TextColor);
                     FIGHT.Winner = 1;
                     tbn_B.IsChecked = false;
                     tbn_B.Background = Brushes.Transparent;
                     break;
                 case "tbn_B":
                     WinColor = (Brush)brushConverter.ConvertFromString(FIGHT.FightersList[1].Color);
-                    winnerColor = (Brush)brushConverter.ConvertFromString(FIGHT.FightersList[1].TextColor);
                     FIGHT.Winner = 2;
                     tbn_A.IsChecked = false;
                     tbn_A.Background = Brushes.Transparent;

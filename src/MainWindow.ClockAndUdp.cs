@@ -16,7 +16,7 @@ namespace BrivaTec {
         FIGHT.Clock = System.DateTime.Now - dtClockMem;
         FIGHT.Clock += ClockMem;
         System.TimeSpan toTest = FIGHT.Clock;
-        toTest += System.TimeSpan.FromMilliseconds (System.Convert.ToDouble (10));
+        toTest += timerTiming.Interval;
         if (toTest.TotalSeconds >= FIGHT.CurrentRound * FIGHT.RoundsList[FIGHT.CurrentRound - 1].Duration
           && FIGHT.RoundsList[FIGHT.CurrentRound - 1].Duration > 0)
           this.EndOfPeriod ()
@@ -123,7 +123,7 @@ namespace BrivaTec {
         }
         else
         {
-          System.TimeSpan temp = System.TimeSpan.FromSeconds (System.Convert.ToDouble (global::BrivaTec.Properties.Settings.Default.BreakDuration)) - FIGHT.Break;
+          System.TimeSpan temp = System.TimeSpan.FromSeconds (global::BrivaTec.Properties.Settings.Default.BreakDuration) - FIGHT.Break;
           if (!FIGHT.CountDown) temp = FIGHT.Break;
           string str = temp.ToString (@"s\.f");
           if (Hmem != str)
@@ -150,7 +150,7 @@ namespace BrivaTec {
       TimingAction ("stop");
       timerTiming.Stop ();
 
-      ClockMem = System.TimeSpan.FromSeconds (System.Convert.ToDouble (FIGHT.CurrentRound * FIGHT.RoundsList[FIGHT.CurrentRound - 1].Duration));
+      ClockMem = System.TimeSpan.FromSeconds (FIGHT.CurrentRound * FIGHT.RoundsList[FIGHT.CurrentRound - 1].Duration);
       FIGHT.Clock = ClockMem;
       string temp = GetClock ();
 
@@ -185,7 +185,7 @@ namespace BrivaTec {
 
       FIGHT.BreakingTime = false;
       grd_mainUI.Background = (System.Windows.Media.Brush)new System.Windows.Media.BrushConverter ().ConvertFrom ("#FF535252");
-      ClockMem = System.TimeSpan.FromSeconds (System.Convert.ToDouble ((FIGHT.CurrentRound - 1) * FIGHT.RoundsList[FIGHT.CurrentRound - 1].Duration));
+      ClockMem = System.TimeSpan.FromSeconds ((FIGHT.CurrentRound - 1) * FIGHT.RoundsList[FIGHT.CurrentRound - 1].Duration);
       FIGHT.Clock = ClockMem;
 
       string temp = FIGHT.Clock.ToString (@"m\:ss\.f");
@@ -317,10 +317,7 @@ namespace BrivaTec {
       string temp = null;
       if (FIGHT.CountDown)
       { // Countdown
-        temp = (System.TimeSpan
-          .FromSeconds (System.Convert.ToDouble (
-            System.Linq.Enumerable.Count (
-              FIGHT.RoundsList) * FIGHT.RoundsList[0].Duration)) - FIGHT.Clock).ToString (@"m\:ss\.f");
+        temp = (System.TimeSpan.FromSeconds (FIGHT.RoundsList.Count * FIGHT.RoundsList[0].Duration) - FIGHT.Clock).ToString (@"m\:ss\.f");
       }
       else temp = FIGHT.Clock.ToString (@"m\:ss\.f"); // Count Up
       return temp;
@@ -330,19 +327,19 @@ namespace BrivaTec {
       string temp = null;
       switch (who) {
         case "aa":
-          if (FIGHT.CountDown) temp = (System.TimeSpan.FromSeconds (System.Convert.ToDouble (FIGHT.ActivityTimeDuration)) - FIGHT.Aactivity).ToString (@"ss");
+          if (FIGHT.CountDown) temp = (System.TimeSpan.FromSeconds (FIGHT.ActivityTimeDuration) - FIGHT.Aactivity).ToString (@"ss");
           else temp = FIGHT.Aactivity.ToString (@"ss");
           break;
         case "ai":
-          if (FIGHT.CountDown) temp = (System.TimeSpan.FromSeconds (System.Convert.ToDouble (FIGHT.InjuryTimeDuration)) - FIGHT.Ainjury).ToString (@"m\:ss");
+          if (FIGHT.CountDown) temp = (System.TimeSpan.FromSeconds (FIGHT.InjuryTimeDuration) - FIGHT.Ainjury).ToString (@"m\:ss");
           else temp = FIGHT.Ainjury.ToString (@"m\:ss");
           break;
         case "ba":
-          if (FIGHT.CountDown) temp = (System.TimeSpan.FromSeconds (System.Convert.ToDouble (FIGHT.ActivityTimeDuration)) - FIGHT.Bactivity).ToString (@"ss");
+          if (FIGHT.CountDown) temp = (System.TimeSpan.FromSeconds (FIGHT.ActivityTimeDuration) - FIGHT.Bactivity).ToString (@"ss");
           else temp = FIGHT.Bactivity.ToString (@"ss");
           break;
         case "bi":
-          if (FIGHT.CountDown) temp = (System.TimeSpan.FromSeconds (System.Convert.ToDouble (FIGHT.InjuryTimeDuration)) - FIGHT.Binjury).ToString (@"m\:ss");
+          if (FIGHT.CountDown) temp = (System.TimeSpan.FromSeconds (FIGHT.InjuryTimeDuration) - FIGHT.Binjury).ToString (@"m\:ss");
           else temp = FIGHT.Binjury.ToString (@"m\:ss");
           break;
       }
@@ -363,7 +360,7 @@ namespace BrivaTec {
 
         if (FIGHT.Clock.TotalSeconds > (FIGHT.CurrentRound - 1) * FIGHT.RoundsList[FIGHT.CurrentRound - 1].Duration + decr)
         {
-          FIGHT.Clock = FIGHT.Clock.Subtract (System.TimeSpan.FromSeconds (System.Convert.ToDouble (decr)));
+          FIGHT.Clock = FIGHT.Clock.Subtract (System.TimeSpan.FromSeconds (decr));
           string temp = GetClock ();
 
           tbx_clock.Text = temp;
@@ -373,9 +370,9 @@ namespace BrivaTec {
         }
         else
         {
-          if (FIGHT.Clock != System.TimeSpan.FromSeconds (System.Convert.ToDouble ((FIGHT.CurrentRound - 1) * FIGHT.RoundsList[FIGHT.CurrentRound - 1].Duration)))
+          if (FIGHT.Clock != System.TimeSpan.FromSeconds ((FIGHT.CurrentRound - 1) * FIGHT.RoundsList[FIGHT.CurrentRound - 1].Duration))
           {
-            FIGHT.Clock = System.TimeSpan.FromSeconds (System.Convert.ToDouble ((FIGHT.CurrentRound - 1) * FIGHT.RoundsList[FIGHT.CurrentRound - 1].Duration));
+            FIGHT.Clock = System.TimeSpan.FromSeconds ((FIGHT.CurrentRound - 1) * FIGHT.RoundsList[FIGHT.CurrentRound - 1].Duration);
             string temp = GetClock ();
 
             tbx_clock.Text = temp;
@@ -390,8 +387,8 @@ namespace BrivaTec {
       {
         if (FIGHT.BreakDuration - BreakMem.TotalSeconds <= FIGHT.BreakDuration - decr)
         {
-          BreakMem = BreakMem.Subtract (System.TimeSpan.FromSeconds (System.Convert.ToDouble (decr)));
-          System.TimeSpan temp = System.TimeSpan.FromSeconds (System.Convert.ToDouble (FIGHT.BreakDuration)) - BreakMem;
+          BreakMem = BreakMem.Subtract (System.TimeSpan.FromSeconds (decr));
+          System.TimeSpan temp = System.TimeSpan.FromSeconds (FIGHT.BreakDuration) - BreakMem;
           string str = temp.ToString (@"ss\.f");
           tbx_clock.Text = str;
           tbx_alt_clock.Text = str;
@@ -403,7 +400,7 @@ namespace BrivaTec {
           if (BreakMem != System.TimeSpan.Zero)
           {
             BreakMem = System.TimeSpan.Zero;
-            System.TimeSpan temp = System.TimeSpan.FromSeconds (System.Convert.ToDouble (FIGHT.BreakDuration)) - BreakMem;
+            System.TimeSpan temp = System.TimeSpan.FromSeconds (FIGHT.BreakDuration) - BreakMem;
             string str = temp.ToString (@"ss\.f");
             tbx_clock.Text = str;
             tbx_alt_clock.Text = str;
@@ -425,7 +422,7 @@ namespace BrivaTec {
 
         if (FIGHT.Clock.TotalSeconds + incr <= FIGHT.CurrentRound * FIGHT.RoundsList[FIGHT.CurrentRound - 1].Duration)
         {
-          FIGHT.Clock += System.TimeSpan.FromSeconds (System.Convert.ToDouble (incr));
+          FIGHT.Clock += System.TimeSpan.FromSeconds (incr);
           string temp = GetClock ();
 
           tbx_clock.Text = temp;
@@ -437,7 +434,7 @@ namespace BrivaTec {
         {
           if (FIGHT.Clock.TotalSeconds != FIGHT.CurrentRound * FIGHT.RoundsList[FIGHT.CurrentRound - 1].Duration)
           {
-            FIGHT.Clock = System.TimeSpan.FromSeconds (System.Convert.ToDouble (FIGHT.CurrentRound * FIGHT.RoundsList[FIGHT.CurrentRound - 1].Duration));
+            FIGHT.Clock = System.TimeSpan.FromSeconds (FIGHT.CurrentRound * FIGHT.RoundsList[FIGHT.CurrentRound - 1].Duration);
             string temp = GetClock ();
 
             tbx_clock.Text = temp;
@@ -452,8 +449,8 @@ namespace BrivaTec {
       {
         if (FIGHT.BreakDuration - BreakMem.TotalSeconds - incr >= 0)
         {
-          BreakMem += System.TimeSpan.FromSeconds (System.Convert.ToDouble (incr));
-          System.TimeSpan temp = System.TimeSpan.FromSeconds (System.Convert.ToDouble (FIGHT.BreakDuration)) - BreakMem;
+          BreakMem += System.TimeSpan.FromSeconds (incr);
+          System.TimeSpan temp = System.TimeSpan.FromSeconds (FIGHT.BreakDuration) - BreakMem;
           string str = temp.ToString (@"ss\.f");
           tbx_clock.Text = str;
           tbx_alt_clock.Text = str;
@@ -464,8 +461,8 @@ namespace BrivaTec {
         {
           if (BreakMem.TotalSeconds != FIGHT.BreakDuration)
           {
-            BreakMem = System.TimeSpan.FromSeconds (System.Convert.ToDouble (FIGHT.BreakDuration));
-            string str = (System.TimeSpan.FromSeconds (System.Convert.ToDouble (FIGHT.BreakDuration)) - BreakMem).ToString (@"ss\.f");
+            BreakMem = System.TimeSpan.FromSeconds (FIGHT.BreakDuration);
+            string str = (System.TimeSpan.FromSeconds (FIGHT.BreakDuration) - BreakMem).ToString (@"ss\.f");
             tbx_clock.Text = str;
             tbx_alt_clock.Text = str;
             sb.lbl_clock.Content = str.Remove (str.Length - 2);
@@ -582,8 +579,7 @@ namespace BrivaTec {
             break;
 
           case "mch":
-            System.Char sep = ' ';
-            message = type + ";" + (FIGHT.FightNumber) + ";'" + FIGHT.Round + sep + "';" + FIGHT.Sport + ";" + (FIGHT.MatName) + ";" + FIGHT.FightersList[0].Color + ";"
+            message = type + ";" + (FIGHT.FightNumber) + ";'" + FIGHT.Round + " ';" + FIGHT.Sport + ";" + (FIGHT.MatName) + ";" + FIGHT.FightersList[0].Color + ";"
               + FIGHT.FightersList[0].TextColor + ";" + FIGHT.FightersList[1].Color + ";" + FIGHT.FightersList[1].TextColor + ";"
                 + (FIGHT.IDDB) + ";" + (FIGHT.RoundsList[0].Duration) + ";" + ((FIGHT.CountDown) ? "cntDown" : "cntUp") + message;
             break;
@@ -791,13 +787,13 @@ namespace BrivaTec {
 
           default:
             type = "ukn";
-            message = @receivedCommand;
+            message = receivedCommand;
             break;
         }
         if (type != null) {
-          if (@type == "cr1" || @type == "cr2")
+          if (type == "cr1" || type == "cr2")
             System.Windows.Application.Current.Dispatcher.BeginInvoke ((System.Action) (() => UdpRequest (type)));
-          else if (@type == "act")
+          else if (type == "act")
             System.Windows.Application.Current.Dispatcher.BeginInvoke ((System.Action) (() => ActivityBumper ()));
           else System.Windows.Application.Current.Dispatcher.BeginInvoke ((System.Action) (() => UdpSend (type, message, new System.Net.IPEndPoint (senderAddress, port))));
         }

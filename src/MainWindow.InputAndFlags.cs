@@ -144,7 +144,6 @@ namespace BrivaTec
 
                     case "tbx_Aactivity":
                     case "tbx_alt_Aactivity":
-                        c = new TimeSpan();
                         // Activity input is seconds only. "12" becomes 0:0:12, which is 12 s. Text
                         // that does not parse leaves every value and display unchanged and sends
                         // nothing.
@@ -161,7 +160,6 @@ namespace BrivaTec
                         break;
                     case "tbx_Ainjury":
                     case "tbx_alt_Ainjury":
-                        c = new TimeSpan();
                         // Injury input is minutes:seconds. "1:30" becomes 0:1:30, which is 90 s.
                         if (TimeSpan.TryParse("0:" + tb.Text, out c))
                         {
@@ -174,7 +172,6 @@ namespace BrivaTec
                         break;
                     case "tbx_Bactivity":
                     case "tbx_alt_Bactivity":
-                        c = new TimeSpan();
                         if (TimeSpan.TryParse("0:0:" + tb.Text, out c))
                         {
                             this.FIGHT.Bactivity = c;
@@ -186,7 +183,6 @@ namespace BrivaTec
                         break;
                     case "tbx_Binjury":
                     case "tbx_alt_Binjury":
-                        c = new TimeSpan();
                         if (TimeSpan.TryParse("0:" + tb.Text, out c))
                         {
                             this.FIGHT.Binjury = c;
@@ -202,7 +198,6 @@ namespace BrivaTec
                     case "tbx_alt_clock":
                         try
                         {
-                            c = new TimeSpan();
                             if (!this.FIGHT.BreakingTime)
                             {
                                 // The text is read as minutes:seconds. "1:30" becomes 0:1:30,
@@ -291,7 +286,6 @@ namespace BrivaTec
                     // Turning off SaveXaml and SaveZaml keeps the reader from writing converted
                     // files next to the SVG.
                     FileSvgReader converter = new FileSvgReader(new WpfDrawingSettings());
-                    StreamSvgConverter streamConverter = new StreamSvgConverter(new WpfDrawingSettings());
                     converter.SaveXaml = false;
                     converter.SaveZaml = false;
                     DrawingGroup drawingGroup = null;
@@ -495,9 +489,7 @@ namespace BrivaTec
         private void Force_Start_Match_Click(object sender, RoutedEventArgs e)
         {
             // The start time is set two seconds ahead rather than now.
-            DateTime expectedStartTime = DateTime.Now;
-            expectedStartTime = expectedStartTime.AddSeconds(2);
-            this.FIGHT.ExpectedStartTime = expectedStartTime;
+            this.FIGHT.ExpectedStartTime = DateTime.Now.AddSeconds(2);
         }
 
         private void Clear_flags_Click(object sender, RoutedEventArgs e)

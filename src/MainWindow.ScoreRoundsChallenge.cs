@@ -410,7 +410,6 @@ namespace BrivaTec
         private void btn_challenge_Click(object sender, RoutedEventArgs e)
         {
             int AorB = 0;
-            string AorB_color = null;
             // The flag is set before the animations and the modal dialog, so code run while the
             // dialog is open sees a challenge in progress.
             FIGHT.ChallengeRunning = true;
@@ -441,14 +440,12 @@ namespace BrivaTec
                 case "btn_Achallenge":
                 case "btn_alt_Achallenge":
                     AorB = 1;
-                    AorB_color = FIGHT.FightersList[0].Color;
                     sb.grd_challenge.Background = AbgC;
                     sb.lbl_challenge.Foreground = AtxC;
                     break;
                 case "btn_Bchallenge":
                 case "btn_alt_Bchallenge":
                     AorB = 2;
-                    AorB_color = FIGHT.FightersList[1].Color;
                     sb.grd_challenge.Background = BbgC;
                     sb.lbl_challenge.Foreground = BtxC;
                     break;
@@ -486,7 +483,6 @@ namespace BrivaTec
         private void btn_challenge_requested_Click(object sender, RoutedEventArgs e)
         {
             int AorB = 0;
-            string AorB_color = null;
             var bc = new BrushConverter();
             var colorFA = (Color)ColorConverter.ConvertFromString(FIGHT.FightersList[0].Color);
             var colorFA_alt = (Color)ColorConverter.ConvertFromString(FIGHT.FightersList[0].Color);
@@ -511,14 +507,12 @@ namespace BrivaTec
                 case "btn_AchallengeRequested":
                 case "btn_alt_AchallengeRequested":
                     AorB = 1;
-                    AorB_color = FIGHT.FightersList[0].Color;
                     sb.grd_challenge.Background = AbgC;
                     sb.lbl_challenge.Foreground = AtxC;
                     break;
                 case "btn_BchallengeRequested":
                 case "btn_alt_BchallengeRequested":
                     AorB = 2;
-                    AorB_color = FIGHT.FightersList[1].Color;
                     sb.grd_challenge.Background = BbgC;
                     sb.lbl_challenge.Foreground = BtxC;
                     break;

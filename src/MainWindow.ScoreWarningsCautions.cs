@@ -100,9 +100,6 @@ namespace BrivaTec
                     {
                         FIGHT.ChallengeRunning = true;
 
-                        int ch = 0;
-                        String caseB = null;
-
                         BrushConverter bc = new BrushConverter();
                         Color colorA = (Color)ColorConverter.ConvertFromString(FIGHT.FightersList[0].Color);
                         Color fadedA = (Color)ColorConverter.ConvertFromString(FIGHT.FightersList[0].Color);
@@ -142,8 +139,6 @@ namespace BrivaTec
                         switch (type)
                         {
                             case "cr1":
-                                ch = 1;
-                                caseB = FIGHT.FightersList[0].Color;
                                 sb.grd_challenge.Background = backgroundChallengeA;
                                 sb.lbl_challenge.Foreground = foregroundChallengeA;
                                 grd_ChallengeArqst.Visibility = Visibility.Visible;
@@ -155,8 +150,6 @@ namespace BrivaTec
                                 sbAaltchallengeRequest.Begin();
                                 break;
                             case "cr2":
-                                ch = 2;
-                                caseB = FIGHT.FightersList[1].Color;
                                 sb.grd_challenge.Background = backgroundChallengeB;
                                 sb.lbl_challenge.Foreground = foregroundChallengeB;
                                 grd_ChallengeBrqst.Visibility = Visibility.Visible;

@@ -300,7 +300,7 @@ namespace BrivaTec {
                                         //Rounds
                                         f.AddRounds(new Rounds() {
                                             ID = i,
-                                            Duration = Convert.ToInt32(((JToken)oFight.SelectToken("fights[" + iFight + "].roundDuration")).ToString()),
+                                            Duration = Convert.ToInt32(oFight.SelectToken("fights[" + iFight + "].roundDuration").ToString()),
                                             IDDB = (string)oFight.SelectToken("fights[" + iFight + "].round" + i + "Id")
                                         });
                                     }
@@ -309,7 +309,7 @@ namespace BrivaTec {
                                         f.AddReferee(new Referees() {
                                             IDDB = (string)oFight.SelectToken("fights[" + iFight + "].fightReferees[" + i + "].id"),
                                             Name = (string)oFight.SelectToken("fights[" + iFight + "].fightReferees[" + i + "].refereeDisplayName"),
-                                            Number = int.Parse(((JToken)oFight.SelectToken("fights[" + iFight + "].fightReferees[" + i + "].refereeNumber")).ToString()),
+                                            Number = int.Parse(oFight.SelectToken("fights[" + iFight + "].fightReferees[" + i + "].refereeNumber").ToString()),
                                             Role = (string)oFight.SelectToken("fights[" + iFight + "].fightReferees[" + i + "].refereeRole")
                                         });
                                     }
@@ -320,14 +320,14 @@ namespace BrivaTec {
                                         int superiorityDifference = 0;
                                         JToken superiorityDifferenceOutput = oFight.SelectToken("fights[" + iFight + "].victoryTypesArray[" + i + "].superiorityDifference");
                                         if (superiorityDifferenceOutput != null) {
-                                            Int32.TryParse(((JToken)oFight.SelectToken("fights[" + iFight + "].victoryTypesArray[" + i + "].superiorityDifference")).ToString(), out superiorityDifference);
+                                            Int32.TryParse(oFight.SelectToken("fights[" + iFight + "].victoryTypesArray[" + i + "].superiorityDifference").ToString(), out superiorityDifference);
                                         }
                                         f.AddRankingPoints(new RankingPoints() {
                                             ID = i,
                                             AlternateName = (string)oFight.SelectToken("fights[" + iFight + "].victoryTypesArray[" + i + "].identifier"),
                                             Name = (string)oFight.SelectToken("fights[" + iFight + "].victoryTypesArray[" + i + "].name"),
-                                            Winner = int.Parse(((JToken)oFight.SelectToken("fights[" + iFight + "].victoryTypesArray[" + i + "].winner")).ToString()),
-                                            Loser = int.Parse(((JToken)oFight.SelectToken("fights[" + iFight + "].victoryTypesArray[" + i + "].loser")).ToString()),
+                                            Winner = int.Parse(oFight.SelectToken("fights[" + iFight + "].victoryTypesArray[" + i + "].winner").ToString()),
+                                            Loser = int.Parse(oFight.SelectToken("fights[" + iFight + "].victoryTypesArray[" + i + "].loser").ToString()),
                                             SuperiorityDifference = superiorityDifference
                                         });
                                     }
@@ -338,7 +338,7 @@ namespace BrivaTec {
                                     // settings.
                                     f.CompetID = (string)oCompetition.SelectToken("events[" + iCompetition + "].id");
                                     f.CompetitionName = (string)oCompetition.SelectToken("events[" + iCompetition + "].name");
-                                    f.FightNumber = Convert.ToInt32(((JToken)oFight.SelectToken("fights[" + iFight + "].fightNumber")).ToString());
+                                    f.FightNumber = Convert.ToInt32(oFight.SelectToken("fights[" + iFight + "].fightNumber").ToString());
                                     f.IDDB = (string)oFight.SelectToken("fights[" + iFight + "].id");
                                     f.Mat = mat;
                                     f.MatIDDB = matID;
@@ -359,7 +359,7 @@ namespace BrivaTec {
                                     f.Branding = (string)oCompetition.SelectToken("events[" + iCompetition + "].branding");
                                     f.IsIndividual = (bool)oCompetition.SelectToken("events[" + iCompetition + "].isIndividualEvent");
                                     f.isTeam = (bool)oCompetition.SelectToken("events[" + iCompetition + "].isTeamEvent");
-                                    f.InjuryTimeDuration = Convert.ToInt32(((JToken)oFight.SelectToken("fights[" + iFight + "].injuryTime")).ToString());
+                                    f.InjuryTimeDuration = Convert.ToInt32(oFight.SelectToken("fights[" + iFight + "].injuryTime").ToString());
                                     f.ActivityTime = (bool)oFight.SelectToken("fights[" + iFight + "].activityTime");
                                     // Activity time length is fixed at 30 here, whatever the
                                     // server sends.
@@ -391,12 +391,12 @@ namespace BrivaTec {
             if (!Setups.Instance.DemoMode) {
                 // Only a fight with a server id is reported; an empty id means there is nothing to
                 // notify.
-                if (((Fight)FIGHT).IDDB != "") {
+                if (FIGHT.IDDB != "") {
                     NetworkCredential credential = new NetworkCredential(Setups.Instance.ArenaID, Setups.Instance.GetClearPassword());
-                    string data = String.Format("id={0}", (((Fight)FIGHT).IDDB));
+                    string data = String.Format("id={0}", FIGHT.IDDB);
                     byte[] postBytes = Encoding.UTF8.GetBytes(data);
                     // The fight id goes both in the path and in the form body.
-                    WebRequest postRequest = WebRequest.Create(Setups.Instance.ArenaURL + String.Format("/api/json/fight/get/{0}/starting", ((Fight)FIGHT).IDDB));
+                    WebRequest postRequest = WebRequest.Create(Setups.Instance.ArenaURL + String.Format("/api/json/fight/get/{0}/starting", FIGHT.IDDB));
                     postRequest.ContentType = "application/x-www-form-urlencoded";
                     postRequest.Method = "POST";
                     postRequest.Headers.Add("Authorization", "Bearer " + Setups.Instance.GetToken());

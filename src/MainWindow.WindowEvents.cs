@@ -292,7 +292,6 @@ namespace BrivaTec
                     // The drag source is the parent of the element that was hit, so the whole
                     // point item moves, not its inner button. Mouse capture is taken so the
                     // button-up still arrives here after the drag.
-                    realDragSource = e.Source as UIElement;
                     realDragSource = ((FrameworkElement)(e.Source)).Parent as UIElement;
                     realDragSource.CaptureMouse();
                     // The payload is keyed "UIElement"; DragEnter and Drop only react to data with
@@ -313,7 +312,6 @@ namespace BrivaTec
                     (Math.Abs(e.GetPosition(stp_alt_points).Y - startPoint.Y) > SystemParameters.MinimumVerticalDragDistance)))
                 {
                     isDragging = true;
-                    realDragSource = e.Source as UIElement;
                     realDragSource = ((FrameworkElement)(e.Source)).Parent as UIElement;
                     realDragSource.CaptureMouse();
                     DragDrop.DoDragDrop(dummyDragSource,
@@ -347,8 +345,7 @@ namespace BrivaTec
             {
                 // The element under the drop is climbed two parents up to reach the item that sits
                 // directly in the panel.
-                UIElement src = e.Source as UIElement;
-                src = ((FrameworkElement)(e.Source)).Parent as UIElement;
+                UIElement src = ((FrameworkElement)(e.Source)).Parent as UIElement;
                 src = ((FrameworkElement)src).Parent as UIElement;
 
                 // Target index is the position of that item. Example with five items: dropping on
@@ -477,8 +474,7 @@ namespace BrivaTec
         {
             if (e.Data.GetDataPresent("UIElement"))
             {
-                UIElement src = e.Source as UIElement;
-                src = ((FrameworkElement)(e.Source)).Parent as UIElement;
+                UIElement src = ((FrameworkElement)(e.Source)).Parent as UIElement;
                 src = ((FrameworkElement)src).Parent as UIElement;
 
                 int newIndex = -1;
@@ -605,7 +601,6 @@ namespace BrivaTec
         
 		private void lbl_clock_Click(object sender, MouseButtonEventArgs e)
         {
-            Label lbl = (Label)sender;
             Clock clk = new Clock(FIGHT);
             clk.Owner = this;
             clk.ShowDialog();
@@ -617,7 +612,6 @@ namespace BrivaTec
             // nothing.
             if (e.ClickCount == 2)
             {
-                TextBlock tbk = (TextBlock)sender;
                 Clock clk = new Clock(FIGHT);
                 clk.Owner = this;
                 clk.ShowDialog();

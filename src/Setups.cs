@@ -126,9 +126,7 @@ namespace BrivaTec
         /// </summary>
         public string GetClearPassword()
         {
-            string rep = null;
-            rep = UnprotectPassword(arenaPassword);
-            return (rep);
+            return UnprotectPassword(arenaPassword);
         }
 
         /// <summary>
@@ -168,14 +166,10 @@ namespace BrivaTec
         /// <returns>current token</returns>
         public string GetToken()
         {
-            string rep=null;
-
             // Compares with local time, matching how the expiry is stored in GetNewToken.
             if( TokenExpiration < DateTime.Now )
                 GetNewToken();
-            rep = Token;
-
-            return (rep);
+            return Token;
         }
         /// <summary>
         /// Generate a new token

@@ -55,10 +55,8 @@ namespace BrivaTec
                 // Starts from an empty container so a failed or partial load never mixes with the
                 // previous result.
                 FightListArena = new Fight();
-                WebRequest webRequest;
-
-                webRequest = WebRequest.Create(Setups.Instance.ArenaURL + "/api/json/scoreboard/sport-event");
-                ((HttpWebRequest)webRequest).ContentType = "application/json; charset=utf-8";
+                WebRequest webRequest = WebRequest.Create(Setups.Instance.ArenaURL + "/api/json/scoreboard/sport-event");
+                webRequest.ContentType = "application/json; charset=utf-8";
                 webRequest.Headers.Add("Authorization", "Bearer " + Setups.Instance.GetToken());
                 
 
@@ -67,11 +65,9 @@ namespace BrivaTec
                 var webStreamReader = new StreamReader(webResponse.GetResponseStream());
                 var webJsonResponse = JObject.Parse(webStreamReader.ReadToEnd());
 
-                int iCompetition = 0;
-                for (iCompetition = 0; iCompetition < ((JToken)webJsonResponse).SelectToken("events").Count(); iCompetition++)
+                for (int iCompetition = 0; iCompetition < webJsonResponse.SelectToken("events").Count(); iCompetition++)
                 {
-                    int iMat = 99;
-                    for (iMat = 0; iMat < ((JToken)webJsonResponse).SelectToken("events[" + iCompetition + "].mats").Count(); iMat++)
+                    for (int iMat = 0; iMat < webJsonResponse.SelectToken("events[" + iCompetition + "].mats").Count(); iMat++)
                     {
                         string matID = null;
                         int matNumber = 0;
@@ -138,10 +134,8 @@ namespace BrivaTec
                         // bouts is sent.
                         if (matID != null)
                         {
-                            WebRequest webRequestFights;
-
-                            webRequestFights = WebRequest.Create(Setups.Instance.ArenaURL+"/api/json/scoreboard/fight/open/" + matID);
-                            ((HttpWebRequest)webRequestFights).ContentType = "application/json; charset=utf-8";
+                            WebRequest webRequestFights = WebRequest.Create(Setups.Instance.ArenaURL+"/api/json/scoreboard/fight/open/" + matID);
+                            webRequestFights.ContentType = "application/json; charset=utf-8";
                             webRequestFights.Headers.Add("Authorization", "Bearer " + Setups.Instance.GetToken());
                             
 
@@ -149,9 +143,7 @@ namespace BrivaTec
 
                             var webStreamReaderFights = new StreamReader(webResponseFights.GetResponseStream());
                             var webJsonResponseFights = JObject.Parse(webStreamReaderFights.ReadToEnd());
-                            int iFight = 99;
-
-                            for (iFight = 0; iFight < ((JToken)webJsonResponseFights).SelectToken("fights").Count(); iFight++)
+                            for (int iFight = 0; iFight < webJsonResponseFights.SelectToken("fights").Count(); iFight++)
                             {
 
                                 Fight f = new Fight();
@@ -185,7 +177,7 @@ namespace BrivaTec
                                     f.AddRounds(rd);
 
                                 }
-                                for (int i = 0; i < ((JToken)webJsonResponseFights).SelectToken("fights[" + iFight + "].fightReferees").Count(); i++)
+                                for (int i = 0; i < webJsonResponseFights.SelectToken("fights[" + iFight + "].fightReferees").Count(); i++)
                                 {
 
                                     Referees r = new Referees();
@@ -198,7 +190,7 @@ namespace BrivaTec
 
                                 }
 
-                                for (int i = 0; i < ((JToken)webJsonResponseFights).SelectToken("fights[" + iFight + "].victoryTypes").Count(); i++)
+                                for (int i = 0; i < webJsonResponseFights.SelectToken("fights[" + iFight + "].victoryTypes").Count(); i++)
                                 {
 
                                     RankingPoints r = new RankingPoints();

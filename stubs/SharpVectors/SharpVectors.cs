@@ -30,13 +30,6 @@ namespace SharpVectors.Converters
             return File.Exists(path) ? new DrawingGroup() : null;
         }
     }
-
-    public class StreamSvgConverter
-    {
-        public StreamSvgConverter(WpfDrawingSettings settings)
-        {
-        }
-    }
 }
 
 namespace SharpVectors.Runtime
