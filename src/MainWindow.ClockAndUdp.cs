@@ -596,22 +596,22 @@ namespace BrivaTec {
             break;
 
           case "wmh":
-            string color = null;
+            string victory = null;
             if (FIGHT.VictoryID >= 0)
-              color = ";" + FIGHT.RankingPointsList[FIGHT.VictoryID].Winner + "-"
+              victory = ";" + FIGHT.RankingPointsList[FIGHT.VictoryID].Winner + "-"
                 + FIGHT.RankingPointsList[FIGHT.VictoryID].Loser + " "
                 + FIGHT.RankingPointsList[FIGHT.VictoryID].AlternateName;
             switch (FIGHT.Winner) {
               case Color.None:
-                message = type + ";(   )" + color + message;
+                message = type + ";(   )" + victory + message;
                 break;
 
               case Color.Red:
-                message = type + ";" + FIGHT.FightersList[0].DisplayName + @"(" + FIGHT.FightersList[0].TeamAlternateName + ")" + color + message;
+                message = type + ";" + FIGHT.FightersList[0].DisplayName + @"(" + FIGHT.FightersList[0].TeamAlternateName + ")" + victory + message;
                 break;
 
               case Color.White:
-                message = type + ";" + FIGHT.FightersList[1].DisplayName + @"(" + FIGHT.FightersList[1].TeamAlternateName + ")" + color + message;
+                message = type + ";" + FIGHT.FightersList[1].DisplayName + @"(" + FIGHT.FightersList[1].TeamAlternateName + ")" + victory + message;
                 break;
               default:
                 message = type + ";noWinner";

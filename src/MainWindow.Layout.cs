@@ -13,13 +13,8 @@ using SharpVectors.Runtime;
 
 namespace BrivaTec
 {
-    #region "form" 
-
     public partial class MainWindow : Window
     {
-    #endregion
-
-    #region "déclarations" 
         /// <summary>
         /// Called once by the constructor in MainWindow.xaml.cs, before anything else there.
         /// </summary>
@@ -687,5 +682,4 @@ namespace BrivaTec
 
         #endregion
     }
-    #endregion
 }
