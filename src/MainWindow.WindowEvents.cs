@@ -652,40 +652,40 @@ namespace BrivaTec
             Color stop2 = (Color)ColorConverter.ConvertFromString("#4d4d4d");
             stop1.ScA = 1.0f;
             stop2.ScA = 0.5f;
-            LinearGradientBrush gradientBckMain = new LinearGradientBrush(stop1, stop2, 90);
+            LinearGradientBrush gradientBckNeutral = new LinearGradientBrush(stop1, stop2, 90);
 
             // Fighter 0 is side A and fighter 1 is side B. Both colours must be strings
             // ColorConverter can parse, or this throws.
-            Color mainOn1 = (Color)ColorConverter.ConvertFromString(FIGHT.FightersList[0].Color);
-            Color mainOn2 = (Color)ColorConverter.ConvertFromString(FIGHT.FightersList[0].Color);
-            mainOn1.ScA = 1.0f;
-            mainOn2.ScA = 0.5f;
-            LinearGradientBrush gradientBckMainon = new LinearGradientBrush(mainOn1, mainOn2, 90);
+            Color colorA1 = (Color)ColorConverter.ConvertFromString(FIGHT.FightersList[0].Color);
+            Color colorA2 = (Color)ColorConverter.ConvertFromString(FIGHT.FightersList[0].Color);
+            colorA1.ScA = 1.0f;
+            colorA2.ScA = 0.5f;
+            LinearGradientBrush gradientBckA = new LinearGradientBrush(colorA1, colorA2, 90);
 
-            Color mainOff1 = (Color)ColorConverter.ConvertFromString(FIGHT.FightersList[1].Color);
-            Color mainOff2 = (Color)ColorConverter.ConvertFromString(FIGHT.FightersList[1].Color);
-            mainOff1.ScA = 1.0f;
-            mainOff2.ScA = 0.5f;
-            LinearGradientBrush gradientBckMainoff = new LinearGradientBrush(mainOff1, mainOff2, 90);
+            Color colorB1 = (Color)ColorConverter.ConvertFromString(FIGHT.FightersList[1].Color);
+            Color colorB2 = (Color)ColorConverter.ConvertFromString(FIGHT.FightersList[1].Color);
+            colorB1.ScA = 1.0f;
+            colorB2.ScA = 0.5f;
+            LinearGradientBrush gradientBckB = new LinearGradientBrush(colorB1, colorB2, 90);
 
             // Winner 0 leaves everything neutral; 1 or 2 tints the winner banner and that side's
             // score. Any other value leaves the backgrounds untouched.
             switch (FIGHT.Winner)
             {
                 case 0:
-                    this.sb.grd_winner.Background = gradientBckMain;
-                    this.sb.blbl_Ascore.Background = gradientBckMain;
-                    this.sb.blbl_Bscore.Background = gradientBckMain;
+                    this.sb.grd_winner.Background = gradientBckNeutral;
+                    this.sb.blbl_Ascore.Background = gradientBckNeutral;
+                    this.sb.blbl_Bscore.Background = gradientBckNeutral;
                     break;
                 case 1:
-                    this.sb.grd_winner.Background = gradientBckMainon;
-                    this.sb.blbl_Ascore.Background = gradientBckMainon;
-                    this.sb.blbl_Bscore.Background = gradientBckMain;
+                    this.sb.grd_winner.Background = gradientBckA;
+                    this.sb.blbl_Ascore.Background = gradientBckA;
+                    this.sb.blbl_Bscore.Background = gradientBckNeutral;
                     break;
                 case 2:
-                    this.sb.grd_winner.Background = gradientBckMainoff;
-                    this.sb.blbl_Ascore.Background = gradientBckMain;
-                    this.sb.blbl_Bscore.Background = gradientBckMainoff;
+                    this.sb.grd_winner.Background = gradientBckB;
+                    this.sb.blbl_Ascore.Background = gradientBckNeutral;
+                    this.sb.blbl_Bscore.Background = gradientBckB;
                     break;
             }
 
